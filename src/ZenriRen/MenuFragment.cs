@@ -521,7 +521,7 @@ namespace ZenriRen
                     {
                         Screens scr = Utility.DeviceType(this.Context as Activity);
                         // Phones get 20sp and every other screen type gets 25sp.
-                        if (scr == Screens.NORMAL || scr == Screens.PHONE)
+                        if (scr == Screens.SMALL_PHONE || scr == Screens.PHONE)
                         {
                             txt.SetTextSize(Android.Util.ComplexUnitType.Sp, 20);
                         }

@@ -89,7 +89,7 @@ namespace ZenriRen.Util
 
 		public static void SetEnableOrDisableImages(string enableOrDisable)
 		{
-			Utility.SetUserPreference (enableOrDisable,loadimagessettings);
+			Utility.SetUserPreference (loadimagessettings,enableOrDisable);
 		}
 
 		public static bool IsImageLoadingTrue()
