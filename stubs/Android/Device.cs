@@ -125,6 +125,7 @@ namespace StandIn
             string rest = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries).Skip(1).FirstOrDefault();
             Command(() =>
             {
+                if (Blocked(verb)) return;
                 switch (verb)
                 {
                     case "tap": Tap(arg); break;
@@ -146,6 +147,15 @@ namespace StandIn
             });
             Settle();
             return Screen();
+        }
+
+        /// <summary>A dialog on top takes the touches that the screen under it would get.</summary>
+        bool Blocked(string verb)
+        {
+            var dialog = TopActivity?.Dialogs.LastOrDefault();
+            if (dialog == null || !new[] { "tap", "item", "scroll", "refresh", "type", "enter", "swipe" }.Contains(verb)) return false;
+            Note("the dialog \"" + dialog.Title + "\" is in the way");
+            return true;
         }
 
         void Command(Action action)
