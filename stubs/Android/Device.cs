@@ -520,7 +520,7 @@ namespace StandIn
                 if (activity == null) sb.AppendLine("(the app is not running)");
                 else
                 {
-                    sb.AppendLine("== " + activity.GetType().Name + (activity.Title != null ? " \"" + activity.Title + "\"" : "") + " ==");
+                    sb.AppendLine("== " + activity.GetType().Name + " ==");
                     Print(sb, activity.Window.DecorView, 0);
                     foreach (var popup in activity.Popups)
                     {
@@ -579,8 +579,9 @@ namespace StandIn
         static string PageText(string html)
         {
             string text = Regex.Replace(html, @"<(style|script)[^>]*>.*?</\1>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
-            text = System.Net.WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", " "));
-            return Regex.Replace(text, @"\s+", " ").Trim();
+            text = Regex.Replace(System.Net.WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", " ")), @"\s+", " ").Trim();
+            // A page of pictures alone shows their addresses.
+            return text.Length > 0 ? text : string.Join(" ", Regex.Matches(html, @"<img[^>]*\ssrc=[""']([^""']*)").Select(m => "[image " + System.Net.WebUtility.HtmlDecode(m.Groups[1].Value) + "]"));
         }
 
         static string Cut(string text, int length) => text.Length <= length ? text : text.Substring(0, length) + "...";

@@ -209,7 +209,7 @@ namespace Android.Widget
     }
 
     /// <summary>
-    /// Builds a row for every position whenever its adapter is set or its data changes, then tells its
+    /// Builds a row for every position whenever its adapter is set or its data changes; laid out, it tells its
     /// scroll listeners that the first rows are on screen.
     /// </summary>
     public class AbsListView : AdapterView
@@ -256,7 +256,7 @@ namespace Android.Widget
             rows.Clear();
             int count = adapter?.Count ?? 0;
             for (int i = 0; i < count; i++) rows.Add(adapter.GetView(i, i < old.Length ? old[i] : null, this));
-            ScrollTo(0);
+            Device.Current.Post(() => ScrollTo(0));
         }
 
         /// <summary>Shows the rows from first on, as many as fit on the screen.</summary>
