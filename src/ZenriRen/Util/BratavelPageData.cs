@@ -24,15 +24,6 @@ namespace ZenriRen.Util
         /// </summary>
         public static List<BrataVelBaseModel> GetData(string pageName, bool isRefresh, string language, int offset = 0, bool isLoadMore = false, bool bothLanguages = false)
         {
-            if (string.IsNullOrWhiteSpace(pageName))
-            {
-                throw new ArgumentException("A page name is needed", "pageName");
-            }
-            if (string.IsNullOrWhiteSpace(language))
-            {
-                language = "ENGLISH";
-            }
-
             string key = pageName.ToUpper() + language.ToUpper();
 
             if (!isRefresh && !isLoadMore)

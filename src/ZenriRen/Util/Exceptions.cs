@@ -10,18 +10,8 @@ namespace ZenriRen.Util
     {
         public const string DefaultMessage = "Check your wifi or cellular data connection and retry";
 
-        public ConnectivityException()
-            : base(DefaultMessage)
-        {
-        }
-
         public ConnectivityException(string message)
-            : base(string.IsNullOrEmpty(message) ? DefaultMessage : message)
-        {
-        }
-
-        public ConnectivityException(string message, Exception innerException)
-            : base(string.IsNullOrEmpty(message) ? DefaultMessage : message, innerException)
+            : base(message)
         {
         }
     }
@@ -34,18 +24,8 @@ namespace ZenriRen.Util
     {
         public const string DefaultMessage = "No data available";
 
-        public NoDataAvailabilityException()
-            : base(DefaultMessage)
-        {
-        }
-
         public NoDataAvailabilityException(string message)
-            : base(string.IsNullOrEmpty(message) ? DefaultMessage : message)
-        {
-        }
-
-        public NoDataAvailabilityException(string message, Exception innerException)
-            : base(string.IsNullOrEmpty(message) ? DefaultMessage : message, innerException)
+            : base(message)
         {
         }
     }
@@ -58,18 +38,8 @@ namespace ZenriRen.Util
     {
         public const string DefaultMessage = "Unable to reach the server, please retry";
 
-        public InternalCommunicationException()
-            : base(DefaultMessage)
-        {
-        }
-
-        public InternalCommunicationException(string message)
-            : base(string.IsNullOrEmpty(message) ? DefaultMessage : message)
-        {
-        }
-
         public InternalCommunicationException(string message, Exception innerException)
-            : base(string.IsNullOrEmpty(message) ? DefaultMessage : message, innerException)
+            : base(message, innerException)
         {
         }
     }
