@@ -437,7 +437,9 @@ namespace StandIn
         {
             var activity = TopActivity;
             if (activity == null) return null;
-            int id = idName == "list" ? Android.Resource.Id.List : ResourceId("Id", idName);
+            var field = resources.GetNestedType("Id").GetField(idName ?? "");
+            if (idName != "list" && field == null) return null;
+            int id = field == null ? Android.Resource.Id.List : (int)field.GetValue(null);
             return activity.Popups.ToArray().SelectMany(p => Shown(p.ContentView)).Concat(Shown(activity.Window.DecorView)).FirstOrDefault(v => v.Id == id);
         }
 
