@@ -41,7 +41,6 @@ namespace Java.Lang
     public class StackTraceElement : Object
     {
         public int LineNumber { get; internal set; }
-        public string MethodName { get; internal set; }
     }
 
     public class Thread : Object
@@ -51,9 +50,9 @@ namespace Java.Lang
         /// <summary>Element 0 is GetStackTrace itself, as on Java, then its callers.</summary>
         public StackTraceElement[] GetStackTrace()
         {
-            var list = new List<StackTraceElement> { new StackTraceElement { MethodName = "getStackTrace" } };
+            var list = new List<StackTraceElement> { new StackTraceElement() };
             foreach (var frame in new System.Diagnostics.StackTrace(true).GetFrames())
-                list.Add(new StackTraceElement { LineNumber = frame.GetFileLineNumber(), MethodName = frame.GetMethod()?.Name });
+                list.Add(new StackTraceElement { LineNumber = frame.GetFileLineNumber() });
             while (list.Count < 4) list.Add(new StackTraceElement());
             return list.ToArray();
         }
