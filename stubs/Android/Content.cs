@@ -119,7 +119,6 @@ namespace Android.Content
         }
 
         public string GetStringExtra(string name) => extras != null && extras.Values.TryGetValue(name, out var value) ? value as string : null;
-        internal object GetExtra(string name) => extras != null && extras.Values.TryGetValue(name, out var value) ? value : null;
 
         public static Intent CreateChooser(Intent target, string title) => new Intent(ActionChooser) { Target = target }.PutExtra(ExtraTitle, title);
 

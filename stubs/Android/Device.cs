@@ -348,9 +348,13 @@ namespace StandIn
 
         // ---- the app's resources, preferences and network
 
+        FieldInfo ResourceField(string kind, string name) => resources.GetNestedType(kind)?.GetField(name ?? "");
+
+        /// <summary>The id of a resource by its name; "list" is the framework's @android:id/list.</summary>
         internal int ResourceId(string kind, string name)
         {
-            var field = resources.GetNestedType(kind)?.GetField(name);
+            if (kind == "Id" && name == "list") return Android.Resource.Id.List;
+            var field = ResourceField(kind, name);
             if (field == null) throw new Resources.NotFoundException(kind + " " + name);
             return (int)field.GetValue(null);
         }
@@ -403,7 +407,7 @@ namespace StandIn
             var view = (View)Activator.CreateInstance(type, context);
             string Attr(string attribute) => (string)element.Attribute(AndroidNs + attribute);
             string id = Attr("id");
-            if (id != null) view.Id = id == "@android:id/list" ? Android.Resource.Id.List : ResourceId("Id", id.Substring(id.IndexOf('/') + 1));
+            if (id != null) view.Id = ResourceId("Id", id.Substring(id.IndexOf('/') + 1));
             if (Attr("tag") != null) view.Tag = Attr("tag");
             if (view is TextView text && Attr("text") != null) text.Text = Attr("text").StartsWith("@string/") ? Values("string", Attr("text").Substring(8)) : Attr("text");
             if (view is ImageView image && Attr("src")?.StartsWith("@drawable/") == true) image.SetImageResource(ResourceId("Drawable", Attr("src").Substring(10)));
@@ -437,9 +441,8 @@ namespace StandIn
         {
             var activity = TopActivity;
             if (activity == null) return null;
-            var field = resources.GetNestedType("Id").GetField(idName ?? "");
-            if (idName != "list" && field == null) return null;
-            int id = field == null ? Android.Resource.Id.List : (int)field.GetValue(null);
+            if (idName != "list" && ResourceField("Id", idName) == null) return null;
+            int id = ResourceId("Id", idName);
             return activity.Popups.ToArray().SelectMany(p => Shown(p.ContentView)).Concat(Shown(activity.Window.DecorView)).FirstOrDefault(v => v.Id == id);
         }
 
