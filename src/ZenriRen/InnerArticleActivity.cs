@@ -973,9 +973,9 @@ namespace ZenriRen
                     FindViewById<ImageView>(Resource.Id.language).SetImageResource(Resource.Drawable.arrowLeft);
                 }
                 List<BrataVelBaseModel> data = BratavelPageData.GetData(MenuOptionsEnum.HOROSCOPE.ToString(),false,currentLanguage,0,false,true);
-                // The article is matched by the id in CategoryType, not the swiped-to article, so
-                // the toggle returns to the originally opened horoscope.
-                modelData = data.Where(m => m.Id == Convert.ToInt64(SelectedArticle.Split('_')[1]) && m.Language.ToLower() == currentLanguage.ToLower()).FirstOrDefault();
+                // The article is matched by the id of the article on screen, so the toggle keeps
+                // the swiped-to horoscope.
+                modelData = data.Where(m => m.Id == modelData.Id && m.Language.ToLower() == currentLanguage.ToLower()).FirstOrDefault();
                 SwipeDataModel = data.Where(s => s.Language.ToLower() == currentLanguage.ToLower()).ToList();
                 int i = 1;
                 foreach (var item in SwipeDataModel)

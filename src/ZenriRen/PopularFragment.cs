@@ -379,6 +379,7 @@ namespace ZenriRen
                 }
                 else if (model.ContentType.ToUpper() == "VIDEOS")
                 {
+                    Utility.SetUserPreference("VideoUrl", model.DetailUrl.ToString());
                     StartActivity(new Intent(Activity, typeof(VideoPlayActivity)));
                 }
             }

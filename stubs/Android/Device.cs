@@ -432,8 +432,10 @@ namespace StandIn
         {
             if (view == null || view.Visibility != ViewStates.Visible) yield break;
             yield return view;
+            // A pager shows only its current screen.
+            var screen = view.GetType().GetProperty("CurrentScreen");
             if (view is ViewGroup group && !(view is AbsListView))
-                foreach (var child in group.Children.ToArray())
+                foreach (var child in screen != null ? new[] { group.GetChildAt((int)screen.GetValue(view)) } : group.Children.ToArray())
                     foreach (var shown in Shown(child)) yield return shown;
         }
 
@@ -458,6 +460,8 @@ namespace StandIn
             if (view == null) { Note("no view " + idName + " on the screen"); return; }
             (view as CompoundButton)?.Toggle();
             if (view is EditText) TopActivity.CurrentFocus = view;
+            // As on a phone, a view that handles no clicks passes the click to its nearest ancestor that does.
+            while (!view.Clickable && !(view is CompoundButton || view is EditText) && view.Parent != null) view = view.Parent;
             view.PerformClick();
         }
 

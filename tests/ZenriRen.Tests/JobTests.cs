@@ -60,7 +60,9 @@ namespace ZenriRen.Tests
             string screen = phone.Run("item gridview 0");
             Assert.Contains("page: ARIES By : Astro Desk A calm week for work", screen);
             Assert.Contains("page: TAURUS By : Astro Desk", phone.Run("swipe left"));
-            Assert.Contains("page: మేషరాశి", phone.Run("tap language"));
+            Assert.Contains("page: వృషభం", phone.Run("tap language"));
+            Assert.Contains("page: మేషరాశి", phone.Run("swipe right"));
+            Assert.Contains("page: ARIES", phone.Run("tap language"));
             Assert.Contains("== FragmentChangeActivity ==", phone.Run("back"));
         }
 
@@ -116,7 +118,11 @@ namespace ZenriRen.Tests
             screen = phone.Run("swipe left");
             Assert.Contains("HorizontalPager screen 2 of 3", screen);
             Assert.Contains("txtmini TextView \"Bathukamma celebrations\"", screen);
+            Assert.Contains("page: What the water bill means for farmers", phone.Run("tap izigPageView"));
+            phone.Run("back");
             Assert.Contains("page: Cabinet expansion this weekend", phone.Run("item listview 0"));
+            phone.Run("back");
+            Assert.Contains("intent: browser http://www.youtube.com/watch?v=M7lc1UVf-VE", phone.Run("item listview 2"));
         }
 
         [Fact]
