@@ -239,10 +239,13 @@ namespace ZenriRen
 
                 if (bratavelModel != null && bratavelModel.Count > 0) {
 					// Only the first two picks are added up front; the rest are added one by one
-					// from HoriPager_ScreenChanged as the user swipes.
+					// from HoriPager_ScreenChanged as the user swipes. A refresh starts the strip over.
+					horiPager.RemoveAllViews();
+					itemCount = 1;
 					for(int i=0;i<2;i++){
 						PopulateData(bratavelModel[i]);
 						}
+					horiPager.SetCurrentScreen(0, false);
 					
                 }
             }

@@ -123,6 +123,7 @@ namespace ZenriRen.Tests
             Assert.Contains("page: Cabinet expansion this weekend", phone.Run("item listview 0"));
             phone.Run("back");
             Assert.Contains("intent: browser http://www.youtube.com/watch?v=M7lc1UVf-VE", phone.Run("item listview 2"));
+            Assert.Contains("HorizontalPager screen 1 of 2", phone.Run("refresh refreshLayout"));
         }
 
         [Fact]
