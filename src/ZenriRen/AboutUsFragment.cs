@@ -24,6 +24,10 @@ namespace ZenriRen
 		{
 		}
 
+		public AboutUsFragment ()
+		{
+		}
+
 		public override View OnCreateView (LayoutInflater inflater, ViewGroup p1, Bundle p2)
 		{
             return inflater.Inflate(Resource.Layout.AboutUsView, null);

@@ -31,6 +31,14 @@ namespace ZenriRen
             SlidingMenu = slideMenu;
         }
 
+        /// <summary>
+        /// The fragment manager recreates a shown fragment through this constructor when the
+        /// activity is restored; OnActivityCreated then takes the menu from the host activity.
+        /// </summary>
+        public BaseFragment()
+        {
+        }
+
         protected SlidingMenu SlidingMenu { get; set; }
 
         /// <summary>
@@ -124,12 +132,20 @@ namespace ZenriRen
         public override void OnActivityCreated(Bundle savedInstanceState)
         {
             base.OnActivityCreated(savedInstanceState);
+            if (SlidingMenu == null)
+                SlidingMenu = (Activity as SlidingMenuSharp.App.SlidingFragmentActivity)?.SlidingMenu;
             if (IsHigherVersion())
             {
                 // MemoryClass is the per-app heap limit in megabytes; with 64 MB, cacheSize = 1024
                 // * 1024 * 64 / 8 = 8,388,608 bytes, one eighth of the heap.
                 int memClass = ((ActivityManager)Activity.GetSystemService(Context.ActivityService)).MemoryClass;
                 int cacheSize = 1024 * 1024 * memClass / 8;
+                if (bratavelImageCache == null)
+                    bratavelImageCache = new APHImageCache(cacheSize);
+            }
+            else if (bratavelImageCacheTable == null)
+            {
+                bratavelImageCacheTable = new SoftReferenceHashTable<string, Bitmap>();
             }
         }
 
@@ -186,8 +202,9 @@ namespace ZenriRen
             {
                 var language = AppSettings.GetSelectedLanguage;
                 // The version warning is only informational; the language still toggles afterward.
-                // This comparison is case-sensitive, unlike in the screens.
-                if (language.Equals("TELUGU") && (int)Build.VERSION.SdkInt <= 15)
+                // It is shown when switching into Telugu. This comparison is case-sensitive, unlike
+                // in the screens.
+                if (!language.Equals("TELUGU") && (int)Build.VERSION.SdkInt <= 15)
                 {
                     Utility.ShowMessage(Activity, "Android Version : " + Build.VERSION.Release + " doesn't support Telugu", "VERSION ISSUE !");
                 }
@@ -287,8 +304,8 @@ namespace ZenriRen
             try
             {
                 var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url);
-                var response = request.GetResponse();
-                var stream = response.GetResponseStream();
+                using var response = request.GetResponse();
+                using var stream = response.GetResponseStream();
 
                 using (var binaryReader = new BinaryReader(stream))
                 {
@@ -415,11 +432,8 @@ namespace ZenriRen
                     // used one and is the one evicted.
                     if (this.data.Count > this.capacity)
                     {
+                        // Remove takes the key off both the data and the list.
                         this.Remove(this.lruList.First);
-                        // Remove has already taken the key off the list, so this call drops the
-                        // next-oldest key from the list only. That key then stays in data without
-                        // being tracked.
-                        this.lruList.RemoveFirst();
                     }
                 }
             }

@@ -23,6 +23,10 @@ namespace ZenriRen
 		{
 		}
 
+		public ContactUsFragment ()
+		{
+		}
+
 		public override View OnCreateView (LayoutInflater inflater, ViewGroup p1, Bundle p2)
 		{
             return inflater.Inflate(Resource.Layout.ContactUsView, null);

@@ -31,6 +31,9 @@ namespace ZenriRen
         public GridViewFragment(SlidingMenu slideMenu) : base(slideMenu)
         {
         }
+        public GridViewFragment()
+        {
+        }
         public override View OnCreateView(LayoutInflater inflater, ViewGroup p1, Bundle p2)
         {
             View view = null;
@@ -75,6 +78,7 @@ namespace ZenriRen
 				Activity.FindViewById<LinearLayout>(Resource.Id.menulay).Click += MenuToggle_Click;
 				pageName = Utility.selectedMenuItemEnglishName;
 				Activity.FindViewById<LinearLayout>(Resource.Id.languageSelecterLayout).Click += Language_Click;
+				Activity.FindViewById<LinearLayout>(Resource.Id.refreshLay).Click += RefreshMe;
 				PopulateData();
 			}
 			catch (Exception ex)
@@ -164,8 +168,9 @@ namespace ZenriRen
                                 aphModel = BratavelPageData.GetData(pageName.ToUpper(), isrefresh, lang.ToUpper(), 0, false, false);
                                 break;
                         }
-                        // The adapter and views may only be touched on the UI thread.
-                        Activity.RunOnUiThread(() =>
+                        // The adapter and views may only be touched on the UI thread. A fragment
+                        // detached meanwhile has no Activity, and the result is dropped.
+                        Activity?.RunOnUiThread(() =>
                         {
                             if (pageName.ToUpper().Equals("HOROSCOPE"))
                             {
@@ -183,9 +188,10 @@ namespace ZenriRen
                     {
                         try
                         {
-                            Activity.RunOnUiThread(() =>
+                            Activity?.RunOnUiThread(() =>
                             {
                                 Utility.DismissProgessDialog();
+                                Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.swipe).Refreshing = false;
                                 Utility.ShowMessage(Activity, ex.Message, "CONNECTION ISSUE!");
                                 // On a connection error the sliding menu is toggled after the
                                 // message is shown.
@@ -196,17 +202,19 @@ namespace ZenriRen
                     }
                     catch (NoDataAvailabilityException ex)
                     {
-                        Activity.RunOnUiThread(() =>
+                        Activity?.RunOnUiThread(() =>
                         {
                             Utility.DismissProgessDialog();
+                            Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.swipe).Refreshing = false;
                             Utility.ShowMessage(Activity, ex.Message, "BrataVel");
                         });
                     }
                     catch (Exception ex)
                     {
-                        Activity.RunOnUiThread(() =>
+                        Activity?.RunOnUiThread(() =>
                         {
                             Utility.DismissProgessDialog();
+                            Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.swipe).Refreshing = false;
                             BrataVelExceptionHandler.Instance.HandleExceptions(ex, Activity);
                         });
                     }
@@ -224,12 +232,12 @@ namespace ZenriRen
             {
                 isrefresh = true;
                 // The retry handler is detached while a load is starting, so repeated taps do not
-                // queue extra loads. With no network it returns before the handler is attached
-                // again.
+                // queue extra loads, and attached again on both exit paths.
                 Activity.FindViewById<LinearLayout>(Resource.Id.refreshLay).Click -= RefreshMe;
                 if (!Utility.ISNETWORKAVAILABLE)
                 {
                     Utility.ShowMessage(Activity, "Check your wifi or cellular data connection and retry", "CONNECTION ISSUE!");
+                    Activity.FindViewById<LinearLayout>(Resource.Id.refreshLay).Click += RefreshMe;
                     return;
                 }
                 PopulateData();
@@ -419,8 +427,7 @@ namespace ZenriRen
                 {
                     base.OnPostExecute(result);
                     // On a connection failure the user gets a dialog whose Retry starts a fresh
-                    // task from the same offset. Execution still falls through to the empty-list
-                    // check below.
+                    // task from the same offset.
                     if ("CONNECTION" == 
                         (string)result)
                     {
@@ -438,6 +445,13 @@ namespace ZenriRen
                             networkCheck.Dispose();
                        });
                         networkCheck.Show();
+                    }
+
+                    // A failed request leaves paging on, so Retry or the next scroll asks again.
+                    if (result != null)
+                    {
+                        activityObj.loadMoreData = true;
+                        return;
                     }
 
                     // A null or empty page detaches the scroll handler. Since loadMoreData stays

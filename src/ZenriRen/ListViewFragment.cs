@@ -35,6 +35,8 @@ namespace ZenriRen
 		string lang=string.Empty;
 		public ListViewFragment(SlidingMenu slideMenu):base(slideMenu){
 		}
+		public ListViewFragment(){
+		}
 
 		public override View OnCreateView (LayoutInflater inflater, ViewGroup p1, Bundle p2)
 		{
@@ -207,8 +209,9 @@ namespace ZenriRen
 							aphModel = BratavelPageData.GetData(pageName, isrefresh, lang,0,false);
 
 							// Views may only be touched on the UI thread, so the result is handed
-							// back through RunOnUiThread.
-							Activity.RunOnUiThread(() => {
+							// back through RunOnUiThread. A fragment detached meanwhile has no
+							// Activity, and the result is dropped.
+							Activity?.RunOnUiThread(() => {
 								try{
 									SwipeRefreshLayout swipeRefreshLayout = Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.list_swiperefresh_layout);
 									swipeRefreshLayout.Refreshing = false;
@@ -232,9 +235,10 @@ namespace ZenriRen
 						catch (ConnectivityException e)
 						{
 							try{
-								Activity.RunOnUiThread(() =>
+								Activity?.RunOnUiThread(() =>
 								{
 									Utility.DismissProgessDialog();
+									Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.list_swiperefresh_layout).Refreshing = false;
 									Utility.ShowMessage(Activity, e.Message, "CONNECTION ISSUE!");
 									// On a connection failure the sliding menu is toggled as well
 									// as showing the message.
@@ -248,16 +252,18 @@ namespace ZenriRen
 						catch (NoDataAvailabilityException e)
 						{
 							Utility.DismissProgessDialog();
-							Activity.RunOnUiThread(() =>
+							Activity?.RunOnUiThread(() =>
 								{
+									Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.list_swiperefresh_layout).Refreshing = false;
 									Utility.ShowMessage(Activity,e.Message,"BrataVel");
 								});
 							}
 						catch (System.Exception e)
 						{
 							Utility.DismissProgessDialog();
-							Activity.RunOnUiThread(() =>
+							Activity?.RunOnUiThread(() =>
 								{
+									Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.list_swiperefresh_layout).Refreshing = false;
 									BrataVelExceptionHandler.Instance.HandleExceptions(e, Activity);
 								});
 						}
@@ -427,9 +433,13 @@ namespace ZenriRen
 						networkCheck.Show();
 					}
 
-					// This also runs after the CONNECTION dialog is shown, because list stays null
-					// then. The user sees the dialog, the toast, and a detached scroll handler
-					// together.
+					// A failed request leaves paging on, so Retry or the next scroll asks again.
+					if (result != null)
+					{
+						activityObj.loadMoreData = true;
+						return;
+					}
+
 					if (list == null || list.Count <= 0)
 					{
 						Toast.MakeText(activityObj.Activity, "NO DATA AVAILABLE", ToastLength.Long).Show();
@@ -443,8 +453,8 @@ namespace ZenriRen
 							activityObj.adapter.Add(aphmodel);
 					}
 					activityObj.adapter.NotifyDataSetChanged();
-					// Only a non-empty batch re-arms paging. An empty or null batch detaches the
-					// scroll handler just above it, so paging stops for good.
+					// A non-empty batch re-arms paging. Running out of data detaches the scroll
+					// handler just above it, so paging stops for good.
 					activityObj.loadMoreData = true;
 				}
 				catch (System.Exception e)

@@ -53,6 +53,14 @@ namespace ZenriRen
             this.slidingMenu = slideMenu;
         }
 
+        /// <summary>
+        /// Used by the fragment manager when the activity is restored; OnActivityCreated then takes
+        /// the menu from the host activity.
+        /// </summary>
+        public MenuFragment()
+        {
+        }
+
         public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup p1, Bundle p2)
         {
             // The layout is inflated without a parent, so its root layout parameters are not
@@ -63,6 +71,8 @@ namespace ZenriRen
         public override void OnActivityCreated(Bundle p0)
         {
             base.OnActivityCreated(p0);
+            if (slidingMenu == null)
+                slidingMenu = (Activity as SlidingMenuSharp.App.SlidingFragmentActivity)?.SlidingMenu;
             try
             {
 

@@ -39,10 +39,12 @@ namespace ZenriRen
 
         /// <summary>
         /// Index of the last editor's pick already added to the pager. OnSuccessfulGetData adds
-        /// picks 0 and 1, so it starts at 1.
+        /// picks 0 and 1, so it starts at 1 (at 0 when there is a single pick).
         /// </summary>
         int itemCount = 1;
 		public PopularFragment(SlidingMenu slideMenu) : base(slideMenu)
+		{}
+		public PopularFragment()
 		{}
 
 		// inflate the existing layout
@@ -159,7 +161,7 @@ namespace ZenriRen
                 };
 				// Network calls run off the UI thread. Every outcome, including each failure type,
 				// is posted back with RunOnUiThread, because dialogs and views may only be touched
-				// there.
+				// there; a fragment detached meanwhile has no Activity, and the outcome is dropped.
 				ThreadPool.QueueUserWorkItem (o => {
 					try {
                         // isrefresh is passed through so the data layer can tell a user refresh
@@ -169,7 +171,7 @@ namespace ZenriRen
                         aphModel = BratavelPageData.GetData("EDITORPICKS",isrefresh,
                             AppSettings.GetSelectedLanguage.ToUpper());
 
-                        Activity.RunOnUiThread(() =>{ 
+                        Activity?.RunOnUiThread(() =>{ 
 							OnSuccessfulGetData(aphModel,popular);
 						});
 					}
@@ -177,8 +179,9 @@ namespace ZenriRen
 						try
 						
 						{
-							Activity.RunOnUiThread(() =>{ 
+							Activity?.RunOnUiThread(() =>{ 
 								Utility.DismissProgessDialog();
+								Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.refreshLayout).Refreshing = false;
 								Utility.ShowMessage (Activity, cx.Message, "CONNECTION ISSUE!");
 								// On a connection failure the sliding menu is toggled after the
 								// message, so the user is not left on an empty screen.
@@ -189,17 +192,19 @@ namespace ZenriRen
 						}
 					}
 					catch (NoDataAvailabilityException nx) {
-						Activity.RunOnUiThread(() =>{ 
+						Activity?.RunOnUiThread(() =>{ 
 							Utility.DismissProgessDialog();
+							Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.refreshLayout).Refreshing = false;
 						});
 						
-						Activity.RunOnUiThread(() =>{ 
+						Activity?.RunOnUiThread(() =>{ 
 							Utility.ShowMessage(Activity, nx.Message, "BrataVel");
 						});
 					}
 					catch(System.Exception ex) {
-						Activity.RunOnUiThread(() =>{Utility.DismissProgessDialog();});
-						Activity.RunOnUiThread(() =>{ 
+						Activity?.RunOnUiThread(() =>{Utility.DismissProgessDialog();});
+						Activity?.RunOnUiThread(() =>{ 
+							Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.refreshLayout).Refreshing = false;
 							BrataVelExceptionHandler.Instance.HandleExceptions(ex, Activity);
 						});
 					}
@@ -241,8 +246,8 @@ namespace ZenriRen
 					// Only the first two picks are added up front; the rest are added one by one
 					// from HoriPager_ScreenChanged as the user swipes. A refresh starts the strip over.
 					horiPager.RemoveAllViews();
-					itemCount = 1;
-					for(int i=0;i<2;i++){
+					itemCount = Math.Min(1, bratavelModel.Count - 1);
+					for(int i=0;i<2 && i<bratavelModel.Count;i++){
 						PopulateData(bratavelModel[i]);
 						}
 					horiPager.SetCurrentScreen(0, false);
@@ -403,6 +408,10 @@ namespace ZenriRen
         {
         }
 
+        public SearchFragment()
+        {
+        }
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup p1, Bundle p2)
         {
             // Inflated without a parent, so the layout's root params are not applied against a
@@ -475,7 +484,7 @@ namespace ZenriRen
                                 model.VideoUrl = string.IsNullOrEmpty(model.DetailUrl) ? "//www.youtube.com/embed/pdLuvg7CuSc" : model.DetailUrl;
                             }
                         }
-						Utility.SetUserPreference ("VideoUrl", model.DetailUrl.ToString());
+						Utility.SetUserPreference ("VideoUrl", string.IsNullOrEmpty(model.DetailUrl) ? model.VideoUrl : model.DetailUrl);
 						StartActivity(new Intent(Activity, typeof(VideoPlayActivity)));
                         break;
                 }
@@ -506,22 +515,22 @@ namespace ZenriRen
 					try {
 						List<BrataVelBaseModel> aphModels =SearchPageData.GetData(searchtext.Text);
 
-						Activity.RunOnUiThread(() => OnSuccessfulLoadData(aphModels));
+						Activity?.RunOnUiThread(() => OnSuccessfulLoadData(aphModels));
 					}
 					catch (ConnectivityException cx) {
-						Activity.RunOnUiThread(() =>{
+						Activity?.RunOnUiThread(() =>{
 							Utility.DismissProgessDialog();
 							Utility.ShowMessage (Activity, cx.Message, "CONNECTION ISSUE!");
 						});
 					}
 					catch (NoDataAvailabilityException nx) {
-						Activity.RunOnUiThread(() =>{
+						Activity?.RunOnUiThread(() =>{
 							Utility.DismissProgessDialog();
 							Utility.ShowMessage(Activity, nx.Message,"BrataVel");
 						});
 					}
 					catch(System.Exception ex) {
-						Activity.RunOnUiThread(() =>{
+						Activity?.RunOnUiThread(() =>{
 							Utility.DismissProgessDialog();
 							BrataVelExceptionHandler.Instance.HandleExceptions(ex, Activity);
 						});

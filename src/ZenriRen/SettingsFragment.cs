@@ -18,6 +18,10 @@ namespace ZenriRen
         {
         }
 
+        public SettingsFragment()
+        {
+        }
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup p1, 
             Bundle p2)
         {
@@ -130,7 +134,8 @@ namespace ZenriRen
                         Utility.ShowProgessDialog(Activity, "Please Wait...");
 
                         // The network calls run on a pool thread to keep the UI thread free; every
-                        // path back touches views only through RunOnUiThread.
+                        // path back touches views only through RunOnUiThread, and none once the
+                        // screen is left and the fragment has no Activity.
                         ThreadPool.QueueUserWorkItem(state =>
                         {
                             try
@@ -148,14 +153,14 @@ namespace ZenriRen
                                 // The preference is written only after NotificationRegister
                                 // returns without throwing, so a failed registration leaves the
                                 // stored state as it was.
-                                Activity.RunOnUiThread(() =>
+                                Activity?.RunOnUiThread(() =>
                                 {
                                     OnSuccessfulRegister();
                                 });
                             }
                             catch (ConnectivityException connectivityException)
                             {
-                                Activity.RunOnUiThread(() =>
+                                Activity?.RunOnUiThread(() =>
                                 {
                                     Utility.DismissProgessDialog();
                                     Utility.ShowMessage(Activity, connectivityException.Message, "BrataVel");
@@ -163,7 +168,7 @@ namespace ZenriRen
                             }
                             catch (NoDataAvailabilityException noDataException)
                             {
-                                Activity.RunOnUiThread(() =>
+                                Activity?.RunOnUiThread(() =>
                                 {
                                     Utility.DismissProgessDialog();
                                     Utility.ShowMessage(Activity, noDataException.Message, "BrataVel");
@@ -173,7 +178,7 @@ namespace ZenriRen
                             {
                                 // Every catch dismisses the progress dialog first so it cannot
                                 // stay on screen after a failure.
-                                Activity.RunOnUiThread(() =>
+                                Activity?.RunOnUiThread(() =>
                                 {
                                     Utility.DismissProgessDialog();
                                     BrataVelExceptionHandler.Instance.HandleExceptions(exception, Activity);
@@ -203,7 +208,7 @@ namespace ZenriRen
                               // reads as enabled.
                               if (string.IsNullOrEmpty(deviceDeviceUniqueId))
                               {
-                                  Activity.RunOnUiThread(() =>
+                                  Activity?.RunOnUiThread(() =>
                                   {
                                       Utility.DismissProgessDialog();
                                   });
@@ -215,7 +220,7 @@ namespace ZenriRen
                               // exception.
                               Services.NetworkAPI.UnRegisterDeviceForNotification(deviceDeviceUniqueId);
 
-                              Activity.RunOnUiThread(() =>
+                              Activity?.RunOnUiThread(() =>
                               {
                                   OnSuccessfulUnRegister();
                               });
@@ -223,7 +228,7 @@ namespace ZenriRen
                           }
                           catch (ConnectivityException connectivityException)
                           {
-                              Activity.RunOnUiThread(() =>
+                              Activity?.RunOnUiThread(() =>
                               {
                                   Utility.DismissProgessDialog();
                                   Utility.ShowMessage(Activity, connectivityException.Message, "BrataVel");
@@ -231,7 +236,7 @@ namespace ZenriRen
                           }
                           catch (NoDataAvailabilityException noDataException)
                           {
-                              Activity.RunOnUiThread(() =>
+                              Activity?.RunOnUiThread(() =>
                               {
                                   Utility.DismissProgessDialog();
                                   Utility.ShowMessage(Activity, noDataException.Message, "BrataVel");
@@ -239,7 +244,7 @@ namespace ZenriRen
                           }
                           catch (Exception exception)
                           {
-                              Activity.RunOnUiThread(() =>
+                              Activity?.RunOnUiThread(() =>
                               {
                                   Utility.DismissProgessDialog();
                                   BrataVelExceptionHandler.Instance.HandleExceptions(exception, Activity);

@@ -1,5 +1,6 @@
 // One short test a job, driven through the device as a person would, reading the screen and the server's log.
 using System.IO;
+using Android.Support.V4.Widget;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -75,6 +76,9 @@ namespace ZenriRen.Tests
             int asked = fixture.Log.Count(firstPage);
             Assert.Contains("politics_list ListView 10 rows", phone.Run("refresh list_swiperefresh_layout"));
             Assert.Equal(asked + 1, fixture.Log.Count(firstPage));
+            fixture.Server.Stop();
+            try { Assert.DoesNotContain("NO DATA AVAILABLE", phone.Run("scroll politics_list")); }
+            finally { fixture.RestartServer(); }
             Assert.Contains("politics_list ListView 12 rows", phone.Run("scroll politics_list"));
             string screen = phone.Run("scroll politics_list");
             Assert.Contains("politics_list ListView 12 rows", screen);
@@ -124,6 +128,9 @@ namespace ZenriRen.Tests
             phone.Run("back");
             Assert.Contains("intent: browser http://www.youtube.com/watch?v=M7lc1UVf-VE", phone.Run("item listview 2"));
             Assert.Contains("HorizontalPager screen 1 of 2", phone.Run("refresh refreshLayout"));
+            phone.Run("network off");
+            Assert.Contains("dialog: CONNECTION ISSUE!", phone.Run("refresh refreshLayout"));
+            Assert.False(phone.TopActivity.FindViewById<SwipeRefreshLayout>(Resource.Id.refreshLayout).Refreshing);
         }
 
         [Fact]
@@ -131,6 +138,13 @@ namespace ZenriRen.Tests
         {
             var phone = fixture.NewPhone();
             Assert.Contains("totaldata TextView \"5 photos\"", phone.Run("item list 4"));
+            phone.Run("network off");
+            Assert.Contains("dialog: CONNECTION ISSUE!", phone.Run("tap refreshLay"));
+            phone.Run("press OK");
+            phone.Run("network on");
+            int asked = fixture.Log.Count("GET /api/pages/GALLERY?language=ENGLISH&offset=0 200");
+            phone.Run("tap refreshLay");
+            Assert.Equal(asked + 1, fixture.Log.Count("GET /api/pages/GALLERY?language=ENGLISH&offset=0 200"));
             Assert.Contains("item_count_gallery_TextView TextView \"1 of 5 photos\"", phone.Run("item gridview 0"));
             Assert.Contains("item_count_gallery_TextView TextView \"2 of 5 photos\"", phone.Run("swipe left"));
             Assert.Contains("dialog: Save Image - Image Saved to Gallery [OK]", phone.Run("tap save_layout"));
@@ -148,6 +162,10 @@ namespace ZenriRen.Tests
             string screen = phone.Run("item gridview 0");
             Assert.Contains("intent: browser http://www.youtube.com/watch?v=M7lc1UVf-VE", screen);
             Assert.Contains("== FragmentChangeActivity ==", screen);
+            fixture.Server.Stop();
+            try { Assert.DoesNotContain("NO DATA AVAILABLE", phone.Run("scroll gridview")); }
+            finally { fixture.RestartServer(); }
+            Assert.Contains("gridview GridView 11 rows", phone.Run("scroll gridview"));
         }
 
         [Fact]
@@ -161,6 +179,9 @@ namespace ZenriRen.Tests
             string screen = phone.Run("enter txtSearch");
             Assert.Contains("listview ListView 5 rows", screen);
             Assert.Contains("List_Title TextView \"Assembly passes the new water bill\"", screen);
+            phone.Run("type txtSearch bonalu");
+            phone.Run("enter txtSearch");
+            Assert.Contains("intent: browser http://www.youtube.com/watch?v=vid5011", phone.Run("item listview 0"));
         }
 
         [Fact]
