@@ -44,10 +44,7 @@ namespace ZenriRen.Util
 		{
 			if (this.listProducts != null) 
 			{
-				if (this.listProducts.Count > 0) 
-				{
-					this.listProducts.Add (item);			
-				}
+				this.listProducts.Add (item);			
 			}
 		}	
 

@@ -50,6 +50,7 @@ namespace ZenriRen.Util
 			}
 
 			url = url.Replace (' ', '-').Replace(" ", "-").Replace (',', '-').Replace('?', '-').Replace(':', '-').Replace('|', '-').Replace('&', '-').Replace('@', '-').Replace('.', '-').Replace('=', '-').Replace('+', '-').Replace('\'', '-').Replace('/', '-').Replace(';', '-').Replace('*', '-').Replace('!', '-').Replace('^', '-').Replace('%', '-').Replace('#', '-').Replace(':', '-').Replace('’', '-').Replace('‘', '-').Replace('-', '-').Replace("--", "-").Replace ("---", "-").Replace ("----", "-").Trim();		
+			url = System.Text.RegularExpressions.Regex.Replace (url, "-{2,}", "-");
 
 			return url;
 		}

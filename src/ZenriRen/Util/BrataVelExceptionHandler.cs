@@ -40,7 +40,7 @@ namespace ZenriRen.Util
 							LeadsEmailOptionsIntent.PutExtra(Intent.ExtraEmail, new string[]{"bugs@appmaker.example"});
 							LeadsEmailOptionsIntent.PutExtra(Intent.ExtraSubject, "BugReport");
 							LeadsEmailOptionsIntent.PutExtra(Intent.ExtraText, "Android Version:"+Android.OS.Build.VERSION.Release+"\nTablet Model:"+Android.OS.Build.Model+"\nScreen Resolution :"+activity.WindowManager.DefaultDisplay.Width+"x"+activity.WindowManager.DefaultDisplay.Height+"\n"+activity.GetString(Resource.String.errormessage)+"\n LineNumber : "+Thread.CurrentThread().GetStackTrace()[2].LineNumber+" Message :"+ exception.Message+"\n"+exception.StackTrace+"\n"+exception.InnerException);
-							LeadsEmailOptionsIntent.SetType("plain/text");
+							LeadsEmailOptionsIntent.SetType("text/plain");
 
 							activity.StartActivity(LeadsEmailOptionsIntent);
 						});

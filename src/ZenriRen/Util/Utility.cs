@@ -494,8 +494,8 @@ namespace ZenriRen.Util
         public static bool isKitKatVersion()
         {
 
-            // True on API level 16 and above.
-            var devicecheck = ((int)Build.VERSION.SdkInt) >= 16;
+            // True on API level 19 (KitKat) and above.
+            var devicecheck = ((int)Build.VERSION.SdkInt) >= 19;
             return devicecheck;
 
         }
