@@ -3,6 +3,7 @@ using System.IO;
 using Android.Support.V4.Widget;
 using System.Text.RegularExpressions;
 using Xunit;
+using ZenriRen.Util;
 
 namespace ZenriRen.Tests
 {
@@ -26,6 +27,11 @@ namespace ZenriRen.Tests
             Assert.Contains("gridview GridView 12 rows", screen);
             Assert.Contains("list ListView 14 rows", screen);
             Assert.Equal(1, fixture.Log.Count("REGISTER deviceId=" + phone.AndroidId + " token=APA91"));
+            Assert.Equal(1, fixture.Log.Count("REGISTER deviceId=" + phone.AndroidId + " token=" + Utility.GetUserPreference("REGISTERID")));
+            // A start while the server is down keeps no token as sent, so the next registration sends it.
+            fixture.Server.Stop();
+            try { fixture.NewPhone(); Assert.Null(Utility.GetUserPreference("REGISTERID")); }
+            finally { fixture.RestartServer(); }
         }
 
         [Fact]

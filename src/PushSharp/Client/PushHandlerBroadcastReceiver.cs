@@ -60,11 +60,10 @@ namespace PushSharp.Client
             Log.Verbose(PushHandlerBroadcastReceiver.TAG, "GCM Registered: New REGID : " + registrationId + 
                             " =========  Old REGID : "+oldregId);
 
-            // The token is stored before the backend call, so if that call fails it is not sent
-            // again until a different token arrives.
+            // The token is stored only once the backend call returns true, so a failed call is
+            // sent again at the next registration.
             if (string.IsNullOrEmpty(oldregId) || (!oldregId.Equals(registrationId)))
             {
-                Utility.SetUserPreference("REGISTERID", registrationId);
                 Subscribe(context as Activity, registrationId);
             }
         }
@@ -281,6 +280,8 @@ namespace PushSharp.Client
                         try
                         {
                             Boolean tokensaveResult = NetworkAPI.RegisterOrUpdateDeviceToken(Utility.GetUserPreference("DeviceUniqueId"),registrationId);
+                            if (tokensaveResult)
+                                Utility.SetUserPreference("REGISTERID", registrationId);
                         }
                         catch (Exception exception)
                         {
