@@ -135,11 +135,12 @@ namespace ZenriRen
                         {
                             return false;
                         }
-                        // An item without a detail URL is fetched from the server when online;
-                        // offline, the cached item is rendered as it is.
+                        // An item without a detail URL is fetched from the server on a worker
+                        // thread when online; offline, the cached item is rendered as it is.
                         if (context.modelData.DetailUrl == null && Utility.ISNETWORKAVAILABLE)
                         {
-                            context.GetDataAndPopulate(context.modelData.Id,context.modelData);
+                            var item = context.modelData;
+                            ThreadPool.QueueUserWorkItem(state => context.GetDataAndPopulate(item.Id, item));
                             return true;
                         }
 
@@ -169,7 +170,8 @@ namespace ZenriRen
                         }
                         if (context.modelData.DetailUrl == null && Utility.ISNETWORKAVAILABLE)
                         {
-                            context.GetDataAndPopulate(context.modelData.Id, context.modelData);
+                            var item = context.modelData;
+                            ThreadPool.QueueUserWorkItem(state => context.GetDataAndPopulate(item.Id, item));
                             return true;
                         }
 
@@ -339,17 +341,18 @@ namespace ZenriRen
                                 {
                                     mainItem = NetworkAPI.GetArticleData(selectedArticelId.ToString(), notifyContentType);
                                 }
+                                modelData = mainItem;
                                 RunOnUiThread(() =>
                                 {
                                     try
                                     {
-                                        // When the server returns no item the progress dialog is
-                                        // never dismissed on this path.
+                                        // The progress dialog is dismissed also when the server
+                                        // returns no item.
+                                        Utility.DismissProgessDialog();
                                         if (mainItem != null)
                                         {
                                             string Html = APHUtilities.ConvertToHtml(mainItem, currentLanguage, this);
                                             webview.LoadDataWithBaseURL(null, Html, null, "utf-8", null);
-                                            Utility.DismissProgessDialog();
                                         }
                                     }
                                     catch (Exception ex)
@@ -656,8 +659,8 @@ namespace ZenriRen
         }
 
         /// <summary>
-        /// Runs on whichever thread calls it; the network calls block, and only the WebView update
-        /// is posted to the UI thread. Errors shown from here may run off the UI thread.
+        /// Runs on the worker thread that calls it; the network calls block, and the WebView update
+        /// and any error message are posted to the UI thread.
         /// </summary>
         private void GetDataAndPopulate(long id,BrataVelBaseModel mainItem)
         {
@@ -702,15 +705,15 @@ namespace ZenriRen
             }
             catch (ConnectivityException ex)
             {
-                Utility.ShowMessage(this, ex.Message, "BrataVel");
+                RunOnUiThread(() => { Utility.ShowMessage(this, ex.Message, "BrataVel"); });
             }
             catch (InternalCommunicationException ex)
             {
-                Utility.ShowMessage(this, ex.Message, "BrataVel");
+                RunOnUiThread(() => { Utility.ShowMessage(this, ex.Message, "BrataVel"); });
             }
             catch (Exception ex)
             {
-                BrataVelExceptionHandler.Instance.HandleExceptions(ex,this);
+                RunOnUiThread(() => { BrataVelExceptionHandler.Instance.HandleExceptions(ex,this); });
             }
         }
 
@@ -1044,7 +1047,7 @@ namespace ZenriRen
                     //darkmode
                     Utility.SetUserPreference("backgrouncolor", "BGBLACK");
                     webview.SetBackgroundColor(Color.ParseColor("#000000"));
-                    string Html = APHUtilities.ConvertToHtml((from x in SwipeDataModel where x.Id == modelData.Id select x).FirstOrDefault(), AppSettings.GetSelectedLanguage,this);
+                    string Html = APHUtilities.ConvertToHtml(modelData, AppSettings.GetSelectedLanguage,this);
                     webview.LoadDataWithBaseURL(null, Html, null, "utf-8", null);
                     brihgtnesscolor = true;                    
                 }
@@ -1053,7 +1056,7 @@ namespace ZenriRen
                     //lightmode
                     webview.SetBackgroundColor(Color.White);
                     Utility.SetUserPreference("backgrouncolor", "BGWHITE");
-                    string Html = APHUtilities.ConvertToHtml((from x in SwipeDataModel where x.Id == modelData.Id select x).FirstOrDefault(), AppSettings.GetSelectedLanguage,this);
+                    string Html = APHUtilities.ConvertToHtml(modelData, AppSettings.GetSelectedLanguage,this);
                     webview.LoadDataWithBaseURL(null, Html, null, "utf-8", null);
                     brihgtnesscolor = false;
                 }
@@ -1123,13 +1126,13 @@ namespace ZenriRen
                 switch (str.ToUpper())
                 {
                     case "BGBLACK":
-                        string Html = APHUtilities.ConvertToHtml((from x in SwipeDataModel where x.Id == modelData.Id select x).FirstOrDefault(), AppSettings.GetSelectedLanguage, this);
+                        string Html = APHUtilities.ConvertToHtml(modelData, AppSettings.GetSelectedLanguage, this);
                         webview.LoadDataWithBaseURL(null, Html, null, "utf-8", null);
                         break;
                     case "BGWHITE":
                     case "BGYELLOW":
                     case "BGBLUE":
-                        Html = APHUtilities.ConvertToHtml((from x in SwipeDataModel where x.Id == modelData.Id select x).FirstOrDefault(), AppSettings.GetSelectedLanguage, this);
+                        Html = APHUtilities.ConvertToHtml(modelData, AppSettings.GetSelectedLanguage, this);
                         webview.LoadDataWithBaseURL(null, Html, null, "utf-8", null);
                         break;
                 }

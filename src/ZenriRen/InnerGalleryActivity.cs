@@ -139,13 +139,15 @@ namespace ZenriRen
             }
             if (galleryList == null)
             {
-              // Reached with no cached match and no network: the screen closes instead of showing
-              // an empty pager.
+              // Reached with no cached match and no network: the message is shown on the UI thread
+              // and its OK closes the screen instead of showing an empty pager.
               if (!ZenriRen.Util.Utility.ISNETWORKAVAILABLE)
               {
-                Utility.ShowConnectionErrorMessage(this, "Check your wifi or cellular data connection and retry", "CONNECTION ISSUE!");
-                Utility.DismissProgessDialog();
-                Finish();
+                RunOnUiThread(() =>
+                {
+                  Utility.ShowConnectionErrorMessage(this, "Check your wifi or cellular data connection and retry", "CONNECTION ISSUE!");
+                  Utility.DismissProgessDialog();
+                });
                 return;
               }
 
@@ -567,8 +569,8 @@ namespace ZenriRen
         {
           base.OnPostExecute(result);
 
-          // A null bitmap is thrown to the outer catch, which only logs and dismisses; the user
-          // sees no message when a download fails.
+          // A null bitmap is thrown to the outer catch, which dismisses, logs and tells the user
+          // that the save failed.
           if (result == null)
           {
             throw new Exception("No Bitmap Data Available in Post Execute");
@@ -597,6 +599,7 @@ namespace ZenriRen
         catch (Exception ex)
         {
           Utility.DismissProgessDialog();
+          Utility.ShowMessage(activityObj, "Failed to save Image ! Try again", "BrataVel");
           Android.Util.Log.Debug(Utility.BRATAVEL, "Failed to Load Image into Gallery" + ex.ToString());
         }
         finally

@@ -238,8 +238,8 @@ namespace ZenriRen
         }
 
         /// <summary>
-        /// Back empties the WebView first so audio stops. Every key, Back or not, closes the
-        /// screen.
+        /// Back empties the WebView first so audio stops, then closes the screen; other keys,
+        /// such as volume, leave it open.
         /// </summary>
         public override bool OnKeyDown(Keycode keyCode, KeyEvent e)
         {
@@ -250,8 +250,8 @@ namespace ZenriRen
                     webview.LoadData("", "text/html", "utf-8");
                     webview.GoBack();
                 }
+                Finish();
             }
-            Finish();
             return base.OnKeyDown(keyCode, e);
         }
     }

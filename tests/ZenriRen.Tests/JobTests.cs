@@ -158,6 +158,12 @@ namespace ZenriRen.Tests
             phone.Run("press OK");
             Assert.Contains("intent: share chooser \"Share\": text=http://www.gallery.example/Gallery/ViewGalleryPage/81410/Hyderabad-book-fair-opens/2",
                 phone.Run("tap share_layout"));
+            phone.Run("back");
+            phone.Run("tap menulay");
+            phone.Run("tap language_telugu");
+            phone.Run("network off");
+            Assert.Contains("dialog: CONNECTION ISSUE! - Check your wifi or cellular data connection and retry [OK]", phone.Run("item gridview 0"));
+            Assert.Contains("== FragmentChangeActivity ==", phone.Run("press OK"));
         }
 
         [Fact]
@@ -244,6 +250,10 @@ namespace ZenriRen.Tests
             var notification = Regex.Match(screen, @"notification (\d+): BrataVel / CABINET EXPANSION");
             Assert.True(notification.Success, screen);
             Assert.Contains("page: Cabinet expansion this weekend By : Political Bureau", phone.Run("open " + notification.Groups[1].Value));
+            Assert.Contains("intent: share chooser \"Share\": text=http://www.bratavel.example/politics/viewarticle/1005/Cabinet-expansion-this-weekend",
+                phone.Run("tap linear_layshare"));
+            phone.Run("tap linear_brightness");
+            Assert.Contains("ArticleWebView bg=#FFFFFF", phone.Run("tap linear_brightness"));
             screen = phone.Run("back");
             Assert.Contains("== FragmentChangeActivity ==", screen);
             Assert.Contains("heading TextView \"horoscope\"", screen);

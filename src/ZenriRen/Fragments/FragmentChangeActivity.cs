@@ -73,8 +73,6 @@ namespace ZenriRen.Fragments
 
             try
             {
-                // This also overwrites the saved content reference with the menu fragment.
-                this.content = fragment;
                 this.SupportFragmentManager.BeginTransaction().Replace(Resource.Id.menu_frame, fragment).Commit();
 
                 SlidingMenu.ShowContent(true);
