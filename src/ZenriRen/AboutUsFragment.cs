@@ -28,7 +28,7 @@ namespace ZenriRen
 		{
 		}
 
-		public override View OnCreateView (LayoutInflater inflater, ViewGroup p1, Bundle p2)
+		public override View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
             return inflater.Inflate(Resource.Layout.AboutUsView, null);
 		}
@@ -37,9 +37,9 @@ namespace ZenriRen
 		/// Views are looked up through the host Activity rather than the fragment's own view, so
 		/// these ids must be unique in the activity's current layout.
 		/// </summary>
-		public override void OnActivityCreated (Bundle p0)
+		public override void OnActivityCreated (Bundle savedInstanceState)
 		{
-			base.OnActivityCreated (p0);
+			base.OnActivityCreated (savedInstanceState);
             try
             {
                 var txtHeader = Activity.FindViewById<TextView>(Resource.Id.txtHeader);

@@ -27,14 +27,14 @@ namespace ZenriRen
 		{
 		}
 
-		public override View OnCreateView (LayoutInflater inflater, ViewGroup p1, Bundle p2)
+		public override View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
             return inflater.Inflate(Resource.Layout.ContactUsView, null);
 		}
 
-		public override void OnActivityCreated (Bundle p0)
+		public override void OnActivityCreated (Bundle savedInstanceState)
 		{
-			base.OnActivityCreated (p0);
+			base.OnActivityCreated (savedInstanceState);
             try
             {
 

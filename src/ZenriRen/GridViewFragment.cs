@@ -34,12 +34,12 @@ namespace ZenriRen
         public GridViewFragment()
         {
         }
-        public override View OnCreateView(LayoutInflater inflater, ViewGroup p1, Bundle p2)
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             View view = null;
             try
             {
-                view = inflater.Inflate(Resource.Layout.fragmentGrid, p1, false);
+                view = inflater.Inflate(Resource.Layout.fragmentGrid, container, false);
                 gridview = view.FindViewById<GridView>(Resource.Id.gridview);
                 gridview.ItemClick += Gridview_ItemClick;
 				// Removing the handler before adding it keeps at most one scroll handler attached
@@ -55,11 +55,11 @@ namespace ZenriRen
             return view;
         }
 
-		public override void OnActivityCreated(Bundle p0)
+		public override void OnActivityCreated(Bundle savedInstanceState)
 		{
 			try
 			{
-				base.OnActivityCreated(p0);
+				base.OnActivityCreated(savedInstanceState);
 				SwipeRefreshLayout swipe = Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.swipe);
 				swipe.SetColorSchemeResources(Resource.Color.blue, Resource.Color.blue, Resource.Color.blue, Resource.Color.blue);
 				// Swipe refresh sets isrefresh, which is passed to GetData. OnSuccessfulLoadData

@@ -38,11 +38,11 @@ namespace ZenriRen
 		public ListViewFragment(){
 		}
 
-		public override View OnCreateView (LayoutInflater inflater, ViewGroup p1, Bundle p2)
+		public override View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
 			View v=null;
 			try{
-				v=inflater.Inflate(Resource.Layout.politiclist_view,p1,false);
+				v=inflater.Inflate(Resource.Layout.politiclist_view,container,false);
 				listview = v.FindViewById<ListView>(Resource.Id.politics_list);
 				listview.ItemClick +=Listview_ItemClick;
 				// Removing the handler before adding it keeps a single subscription if this runs
@@ -56,11 +56,11 @@ namespace ZenriRen
 			return v;
 		}
 
-		public override void OnActivityCreated (Bundle p0)
+		public override void OnActivityCreated (Bundle savedInstanceState)
 		{
 			try
 			{
-				base.OnActivityCreated(p0);
+				base.OnActivityCreated(savedInstanceState);
 				SwipeRefreshLayout swipeRefreshLayout = Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.list_swiperefresh_layout);
 				swipeRefreshLayout.SetColorSchemeResources(
 					Resource.Color.swipe_refresh_color,

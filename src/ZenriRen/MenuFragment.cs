@@ -61,16 +61,16 @@ namespace ZenriRen
         {
         }
 
-        public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup p1, Bundle p2)
+        public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Bundle savedInstanceState)
         {
             // The layout is inflated without a parent, so its root layout parameters are not
             // applied against the container.
             return inflater.Inflate(Resource.Layout.menu, null);
         }
 
-        public override void OnActivityCreated(Bundle p0)
+        public override void OnActivityCreated(Bundle savedInstanceState)
         {
-            base.OnActivityCreated(p0);
+            base.OnActivityCreated(savedInstanceState);
             if (slidingMenu == null)
                 slidingMenu = (Activity as SlidingMenuSharp.App.SlidingFragmentActivity)?.SlidingMenu;
             try
@@ -190,7 +190,7 @@ namespace ZenriRen
             }
         }
 
-        public override void OnListItemClick(ListView p0, Android.Views.View convertView, int position, long p3)
+        public override void OnListItemClick(ListView listView, Android.Views.View convertView, int position, long id)
         {
             try
             {

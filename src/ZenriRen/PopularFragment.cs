@@ -48,11 +48,11 @@ namespace ZenriRen
 		{}
 
 		// inflate the existing layout
-		public override View OnCreateView(LayoutInflater inflater, ViewGroup p1, Bundle p2)
+		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
             View view = null;
             try {
-                view = inflater.Inflate(Resource.Layout.popularactivity, p1, false);
+                view = inflater.Inflate(Resource.Layout.popularactivity, container, false);
 
                 listview = view.FindViewById<ListView>(Resource.Id.listview);
 				listview.ItemClick += Listview_ItemClick;
@@ -64,9 +64,9 @@ namespace ZenriRen
 		}
 
 		// For Finding the view and set the initial setTings like Profile , SWipe to Refresh etc
-		public override void OnActivityCreated(Bundle p0)
+		public override void OnActivityCreated(Bundle savedInstanceState)
 		{
-			base.OnActivityCreated(p0);
+			base.OnActivityCreated(savedInstanceState);
             try {
                 SwipeRefreshLayout swipe = Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.refreshLayout);
                 swipe.SetColorSchemeResources(Resource.Color.Red, Resource.Color.Red, Resource.Color.Red, Resource.Color.Red);
@@ -412,7 +412,7 @@ namespace ZenriRen
         {
         }
 
-        public override View OnCreateView(LayoutInflater inflater, ViewGroup p1, Bundle p2)
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             // Inflated without a parent, so the layout's root params are not applied against a
             // container.
@@ -420,11 +420,11 @@ namespace ZenriRen
         }
 
         // For Finding the view and set the initial setTings like FIchilistview data ,SearchButton,Profile etc
-        public override void OnActivityCreated(Bundle p0)
+        public override void OnActivityCreated(Bundle savedInstanceState)
         {
             try
             {
-                base.OnActivityCreated(p0);
+                base.OnActivityCreated(savedInstanceState);
 				TextView txtSearch = Activity.FindViewById<TextView> (Resource.Id.txtTitle);
                 // Handle Language Specific Changes
                 if (AppSettings.GetSelectedLanguage.ToUpper().Equals("TELUGU"))

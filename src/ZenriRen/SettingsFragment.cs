@@ -22,8 +22,8 @@ namespace ZenriRen
         {
         }
 
-        public override View OnCreateView(LayoutInflater inflater, ViewGroup p1, 
-            Bundle p2)
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, 
+            Bundle savedInstanceState)
         {
             // Views are looked up through the Activity in OnActivityCreated rather than on this
             // view, so they must be attached by then.
@@ -31,9 +31,9 @@ namespace ZenriRen
             return view;
         }
 
-        public override void OnActivityCreated(Bundle p0)
+        public override void OnActivityCreated(Bundle savedInstanceState)
         {
-            base.OnActivityCreated(p0);
+            base.OnActivityCreated(savedInstanceState);
 
             try
             {
