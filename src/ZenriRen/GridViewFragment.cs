@@ -44,8 +44,8 @@ namespace ZenriRen
                 gridview.ItemClick += Gridview_ItemClick;
 				// Removing the handler before adding it keeps at most one scroll handler attached
 				// to this grid.
-				gridview.Scroll -= Listview_Scroll;
-				gridview.Scroll += Listview_Scroll;
+				gridview.Scroll -= Gridview_Scroll;
+				gridview.Scroll += Gridview_Scroll;
               
             }
             catch (Exception ex)
@@ -272,7 +272,7 @@ namespace ZenriRen
                 Utility.DismissProgessDialog();
             }
         }
-        void Listview_Scroll(object sender, AbsListView.ScrollEventArgs e)
+        void Gridview_Scroll(object sender, AbsListView.ScrollEventArgs e)
         {
             try
             {
@@ -298,7 +298,7 @@ namespace ZenriRen
 						// Detaching the handler stops the no-network message from repeating on
 						// every scroll event. Paging then stays off until the view is inflated
 						// again and the handler is attached anew.
-						gridview.Scroll -= Listview_Scroll;
+						gridview.Scroll -= Gridview_Scroll;
 						Utility.ShowMessage(Activity, "Check your wifi or cellular data connection and retry", "CONNECTION ISSUE!");
 						return;
 					}
@@ -350,26 +350,26 @@ namespace ZenriRen
         /// </summary>
         class AsyncListViewGetMoreData : AsyncTask
         {
-            GridViewFragment activityObj;
+            GridViewFragment fragment;
             IList<BrataVelBaseModel> list;
-            public AsyncListViewGetMoreData(GridViewFragment activityObj)
+            public AsyncListViewGetMoreData(GridViewFragment fragment)
             {
-                this.activityObj = activityObj;
+                this.fragment = fragment;
             }
             protected override void OnPreExecute()
             {
                 try
                 {
                     base.OnPreExecute();
-                    Utility.ShowProgessDialog(activityObj.Activity, "Loading...");
-                    activityObj.loadMoreData = false;
+                    Utility.ShowProgessDialog(fragment.Activity, "Loading...");
+                    fragment.loadMoreData = false;
                 }
                 catch (NoDataAvailabilityException ex)
                 {
                     Utility.DismissProgessDialog();
-                    activityObj.Activity.RunOnUiThread(() =>
+                    fragment.Activity.RunOnUiThread(() =>
                     {
-                        Utility.ShowMessage(activityObj.Activity, ex.Message, "BrataVel");
+                        Utility.ShowMessage(fragment.Activity, ex.Message, "BrataVel");
                     });
                 }
                 catch (Exception ex)
@@ -382,13 +382,13 @@ namespace ZenriRen
                 string exception = null;
                 try
                 {
-                    activityObj.loadMoreData = false;
+                    fragment.loadMoreData = false;
                     try
                     {
                         // The offset is the number of items already shown. With 20 in the adapter,
                         // the request starts at 20. The refresh and more flags are both true for
                         // paging.
-                        this.list = BratavelPageData.GetData(activityObj.pageName.ToUpper(), true, AppSettings.GetSelectedLanguage.ToUpper(), activityObj.adapter.Count , true, false);
+                        this.list = BratavelPageData.GetData(fragment.pageName.ToUpper(), true, AppSettings.GetSelectedLanguage.ToUpper(), fragment.adapter.Count , true, false);
                     }
                     catch (ConnectivityException ex)
                     {
@@ -399,11 +399,11 @@ namespace ZenriRen
                     {
                         // Running out of data detaches paging for good and shows the message on
                         // the UI thread, because this method runs on a worker thread.
-                        activityObj.Activity.RunOnUiThread(() =>
+                        fragment.Activity.RunOnUiThread(() =>
                         {
                             Utility.DismissProgessDialog();
-                            activityObj.gridview.Scroll -= activityObj.Listview_Scroll;
-                            Utility.ShowMessage(activityObj.Activity, ex.Message, "BrataVel");
+                            fragment.gridview.Scroll -= fragment.Gridview_Scroll;
+                            Utility.ShowMessage(fragment.Activity, ex.Message, "BrataVel");
                         });
                     }
                     catch (Exception ex)
@@ -433,14 +433,14 @@ namespace ZenriRen
                     {
                         Utility.DismissProgessDialog();
 
-                        var networkCheck = new AlertDialog.Builder(activityObj.Activity);
+                        var networkCheck = new AlertDialog.Builder(fragment.Activity);
                         networkCheck.SetTitle("Network Error");
                         networkCheck.SetMessage("Network Not Available.");
-                        networkCheck.SetPositiveButton("Retry", (sender1, args) =>
+                        networkCheck.SetPositiveButton("Retry", (sender, args) =>
                         {
-                            new AsyncListViewGetMoreData(activityObj).Execute();
+                            new AsyncListViewGetMoreData(fragment).Execute();
                         });
-                        networkCheck.SetNegativeButton("Cancel", (sender1, args) =>
+                        networkCheck.SetNegativeButton("Cancel", (sender, args) =>
                        {
                             networkCheck.Dispose();
                        });
@@ -450,7 +450,7 @@ namespace ZenriRen
                     // A failed request leaves paging on, so Retry or the next scroll asks again.
                     if (result != null)
                     {
-                        activityObj.loadMoreData = true;
+                        fragment.loadMoreData = true;
                         return;
                     }
 
@@ -458,18 +458,18 @@ namespace ZenriRen
                     // false, no further pages are requested.
                     if (list == null || list.Count <= 0)
                     {
-                        Utility.ShowMessage(activityObj.Activity, "NO DATA AVAILABLE", "BrataVel");
-                        activityObj.gridview.Scroll -= activityObj.Listview_Scroll;
+                        Utility.ShowMessage(fragment.Activity, "NO DATA AVAILABLE", "BrataVel");
+                        fragment.gridview.Scroll -= fragment.Gridview_Scroll;
                         return;
                     }
                     // The loop iterates a copy, so adding to the adapter never touches the list
                     // being enumerated.
                     foreach (var i in list.ToList())
                     {
-                        activityObj.adapter.Add(i);
+                        fragment.adapter.Add(i);
                     }
-                    activityObj.adapter.NotifyDataSetChanged();
-                    activityObj.loadMoreData = true;
+                    fragment.adapter.NotifyDataSetChanged();
+                    fragment.loadMoreData = true;
                 }
                 catch (Exception ex)
                 {

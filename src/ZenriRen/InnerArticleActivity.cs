@@ -616,11 +616,11 @@ namespace ZenriRen
                     // zoom.
                     if (!string.IsNullOrEmpty(bgcolor))
                     {
-                        StoreThemesLocally(bgcolor);
+                        ApplySavedTheme(bgcolor);
                     }
                     if (!string.IsNullOrEmpty(fontSizeStoreLocal))
                     {
-                        StoreThemesLocally(fontSizeStoreLocal);
+                        ApplySavedTheme(fontSizeStoreLocal);
                     }
 
                 }
@@ -844,7 +844,7 @@ namespace ZenriRen
         /// Applies one saved value, either a background name or a font-size name, to the WebView;
         /// unknown values are ignored and any error is swallowed.
         /// </summary>
-        private void StoreThemesLocally(string str)
+        private void ApplySavedTheme(string str)
         {
             try
             {

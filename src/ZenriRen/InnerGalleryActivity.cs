@@ -39,7 +39,7 @@ namespace ZenriRen
     /// One-based index of the photo on screen, used by Save and Share to build the photo's URL.
     /// </summary>
     int ItemIndex = 1;
-    BrataVelBaseModel galleryList;
+    BrataVelBaseModel gallery;
 
     /// <summary>
     /// Landscape hides the header bar and its footer line to give the photo the full screen; every
@@ -97,8 +97,8 @@ namespace ZenriRen
         RequestWindowFeature(WindowFeatures.NoTitle);
         SetContentView(Resource.Layout.InnerGallery);
         ZenriRen.Util.Utility.ShowProgessDialog(this, "Loading...");
-        var windowManager = WindowManager.DefaultDisplay;
-        horiPager = new HorizontalPager(this, windowManager);
+        var display = WindowManager.DefaultDisplay;
+        horiPager = new HorizontalPager(this, display);
         horiPager.ScreenChanged += HoriPager_ScreenChanged;
 
         Android.Widget.TableRow.LayoutParams param = new Android.Widget.TableRow.LayoutParams(Android.Widget.TableRow.LayoutParams.MatchParent, Android.Widget.TableRow.LayoutParams.MatchParent);
@@ -135,9 +135,9 @@ namespace ZenriRen
             {
               // An empty id skips the cache, and Convert.ToInt64 throws on a non-numeric id, which
               // lands in the generic catch below.
-              galleryList = BratavelPageData.GetData("GALLERY", false, "ENGLISH", 0, false, false).Where(m => m.Id == Convert.ToInt64(galleryId)).FirstOrDefault();
+              gallery = BratavelPageData.GetData("GALLERY", false, "ENGLISH", 0, false, false).Where(m => m.Id == Convert.ToInt64(galleryId)).FirstOrDefault();
             }
-            if (galleryList == null)
+            if (gallery == null)
             {
               // Reached with no cached match and no network: the message is shown on the UI thread
               // and its OK closes the screen instead of showing an empty pager.
@@ -153,45 +153,45 @@ namespace ZenriRen
 
               // notificationGalleryId is always empty here, so the stored galleryId is always what
               // gets fetched.
-              galleryList = NetworkAPI.GetArticleData(string.IsNullOrEmpty(notificationGalleryId) ? galleryId.ToString() : notificationGalleryId, "Gallery");
-              if (!string.IsNullOrEmpty(galleryList.DetailUrl))
+              gallery = NetworkAPI.GetArticleData(string.IsNullOrEmpty(notificationGalleryId) ? galleryId.ToString() : notificationGalleryId, "Gallery");
+              if (!string.IsNullOrEmpty(gallery.DetailUrl))
               {
                 // Ids from 81403 upward get their thumbnail name from DetailUrl with underscores
                 // turned into dashes; the same cut-off picks the mobile image folder in
                 // BeginDownloadingImage.
-                if (galleryList.Id >= 81403L)
+                if (gallery.Id >= 81403L)
                 {
                   // Imageurl ends in "72x72.jpg" so later code can swap "72x72" for a page number,
                   // for example "72x72.jpg" becomes "3.jpg" for photo 3.
-                  galleryList.Imageurl = galleryList.DetailUrl.Replace("_", "-") + "72x72.jpg";
+                  gallery.Imageurl = gallery.DetailUrl.Replace("_", "-") + "72x72.jpg";
                 }
               }
               else
               {
-                galleryList.Imageurl = galleryList.Imageurl + "72x72.jpg";
+                gallery.Imageurl = gallery.Imageurl + "72x72.jpg";
 
               }
 
 
               // The nullable ToNumber and FromNumber are filled from the plain fields only when
               // the server left them unset.
-              if (!galleryList.ToNumber.HasValue)
+              if (!gallery.ToNumber.HasValue)
               {
-                galleryList.ToNumber = galleryList.toNumber;
-                galleryList.FromNumber = galleryList.fromNumber;
+                gallery.ToNumber = gallery.toNumber;
+                gallery.FromNumber = gallery.fromNumber;
               }
 
             }
             else
             {
-              galleryList.Imageurl = galleryList.DetailUrl + "72x72.jpg";
-              galleryList.ToNumber = galleryList.toNumber;
-              galleryList.FromNumber = galleryList.fromNumber;
+              gallery.Imageurl = gallery.DetailUrl + "72x72.jpg";
+              gallery.ToNumber = gallery.toNumber;
+              gallery.FromNumber = gallery.fromNumber;
             }
 
             RunOnUiThread(() =>
             {
-              OnSuccessfulLoadData(galleryList);
+              OnSuccessfulLoadData(gallery);
 
             });
 
@@ -258,16 +258,16 @@ namespace ZenriRen
 
         // This test reads the plain toNumber, while the header and paging read the nullable
         // ToNumber.
-        if (galleryList.toNumber > 1)
+        if (gallery.toNumber > 1)
         {
           for (int cnt = 1; cnt <= 2; cnt++)
           {
-            BeginDownloadingImage(galleryList.Imageurl.Replace("72x72", cnt.ToString()), 0, cnt);
+            BeginDownloadingImage(gallery.Imageurl.Replace("72x72", cnt.ToString()), 0, cnt);
           }
         }
         else
         {
-          BeginDownloadingImage(galleryList.Imageurl.Replace("72x72", "1"), 0, 1);
+          BeginDownloadingImage(gallery.Imageurl.Replace("72x72", "1"), 0, 1);
         }
         Utility.DismissProgessDialog();
       }
@@ -286,17 +286,17 @@ namespace ZenriRen
     {
       try
       {
-        if (galleryList.ToNumber > 1)
+        if (gallery.ToNumber > 1)
         {
-          FindViewById<TextView>(Resource.Id.item_count_gallery_TextView).Text = movingCount + " of " + galleryList.ToNumber + " photos";
+          FindViewById<TextView>(Resource.Id.item_count_gallery_TextView).Text = movingCount + " of " + gallery.ToNumber + " photos";
         }
-        else if (galleryList.ToNumber == 0)
+        else if (gallery.ToNumber == 0)
         {
           FindViewById<TextView>(Resource.Id.item_count_gallery_TextView).Text = "no photos";
         }
         else
         {
-          FindViewById<TextView>(Resource.Id.item_count_gallery_TextView).Text = movingCount + " of " + galleryList.ToNumber + " photo";
+          FindViewById<TextView>(Resource.Id.item_count_gallery_TextView).Text = movingCount + " of " + gallery.ToNumber + " photo";
         }
       }
       catch (Exception ex)
@@ -321,11 +321,11 @@ namespace ZenriRen
             {
               // Saves the photo on screen by putting ItemIndex in place of "72x72"; this URL never
               // uses the mobile folder, whatever the id.
-              string imageUrl = "http://images.gallery.example/ImageStore/" + galleryList.Imageurl.Replace("72x72", ItemIndex.ToString());
+              string imageUrl = "http://images.gallery.example/ImageStore/" + gallery.Imageurl.Replace("72x72", ItemIndex.ToString());
 
               // The task dismisses this dialog in OnPostExecute, so the dialog shown after Execute
               // must already be up when the task ends.
-              new AsyncTaskContextMenuData(this, imageUrl, galleryList.Title).Execute();
+              new AsyncTaskContextMenuData(this, imageUrl, gallery.Title).Execute();
               Utility.ShowProgessDialog(this, "Saving Image...");
 
             }
@@ -333,12 +333,12 @@ namespace ZenriRen
 
           case "SHARE":
             {
-              string shareurl = "http://www.gallery.example/Gallery/ViewGalleryPage/" + galleryList.Id + "/" + APHUtilities.TrimTitle(galleryList.Title) + "/" + ItemIndex.ToString();
+              string shareurl = "http://www.gallery.example/Gallery/ViewGalleryPage/" + gallery.Id + "/" + APHUtilities.TrimTitle(gallery.Title) + "/" + ItemIndex.ToString();
 
               var shareIntent = new Intent(Intent.ActionSend);
               shareIntent.SetType("text/plain");
               shareIntent.PutExtra(Intent.ExtraText, shareurl);
-              shareIntent.PutExtra(Intent.ExtraSubject, galleryList.Title);
+              shareIntent.PutExtra(Intent.ExtraSubject, gallery.Title);
               StartActivity(Intent.CreateChooser(shareIntent, "Share"));
             }
             break;
@@ -415,7 +415,7 @@ namespace ZenriRen
     {
       try
       {
-        if (loadedCount == galleryList.ToNumber + 1)
+        if (loadedCount == gallery.ToNumber + 1)
         {
           ImageView imageView = new ImageView(this);
           horiPager.AddView(imageView);
@@ -424,7 +424,7 @@ namespace ZenriRen
         else
         {
           string baseUrl = string.Empty;
-          if (galleryList.Id >= 81403L)
+          if (gallery.Id >= 81403L)
           {
             baseUrl = "http://images.gallery.example/imagestore/mobile/";
           }
@@ -485,14 +485,14 @@ namespace ZenriRen
         Android.Util.Log.Warn("BrataVel", "horizantal screen changed is at :---  " + hp.CurrentScreen.ToString() + "DateTime : " + DateTime.Now.Second);
         ItemIndex = hp.CurrentScreen + 1;
 
-        if (hp.CurrentScreen + 1 < galleryList.ToNumber + 1 && hp.CurrentScreen + 1 >= loadedCount)
+        if (hp.CurrentScreen + 1 < gallery.ToNumber + 1 && hp.CurrentScreen + 1 >= loadedCount)
         {
           loadedCount++;
-          BeginDownloadingImage(galleryList.Imageurl.Replace("72x72", loadedCount.ToString()), loadedCount, 1);
+          BeginDownloadingImage(gallery.Imageurl.Replace("72x72", loadedCount.ToString()), loadedCount, 1);
         }
         // Reaching the extra page after the last photo returns to the first photo, so the gallery
         // wraps around.
-        if (hp.CurrentScreen + 1 == galleryList.ToNumber + 1)
+        if (hp.CurrentScreen + 1 == gallery.ToNumber + 1)
         {
           hp.SetCurrentScreen(0, true);
         }
@@ -535,7 +535,7 @@ namespace ZenriRen
         base.OnPreExecute();
       }
 
-      protected override Java.Lang.Object DoInBackground(params Java.Lang.Object[] native_parms)
+      protected override Java.Lang.Object DoInBackground(params Java.Lang.Object[] @params)
       {
         Bitmap bm = null;
         Stream stream = null;

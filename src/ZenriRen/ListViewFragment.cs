@@ -67,7 +67,7 @@ namespace ZenriRen
 					Resource.Color.swipe_refresh_color,
 					Resource.Color.swipe_refresh_color,
 					Resource.Color.swipe_refresh_color);
-				swipeRefreshLayout.Refresh += (sender1, args1) =>
+				swipeRefreshLayout.Refresh += (sender, args) =>
 				{
 					isrefresh = true;
 					swipeRefreshLayout.Refreshing = true;
@@ -88,8 +88,8 @@ namespace ZenriRen
 				// language is Telugu. English keeps the default font.
 				if (AppSettings.GetSelectedLanguage.ToUpper().Equals("TELUGU"))
 				{
-					var tfPolitics = Android.Graphics.Typeface.CreateFromAsset(Activity.Assets, "fonts/" + AppSettings.TeluguFont + ".ttf");
-					titletext.SetTypeface(tfPolitics, Android.Graphics.TypefaceStyle.Bold);
+					var typeface = Android.Graphics.Typeface.CreateFromAsset(Activity.Assets, "fonts/" + AppSettings.TeluguFont + ".ttf");
+					titletext.SetTypeface(typeface, Android.Graphics.TypefaceStyle.Bold);
 				}
 
 
@@ -327,14 +327,14 @@ namespace ZenriRen
 		class AsyncListViewGetMoreData : AsyncTask
 		{
 
-			ListViewFragment activityObj;
+			ListViewFragment fragment;
 			IList<BrataVelBaseModel> list;
 
 
 
-			public AsyncListViewGetMoreData(ListViewFragment activityObj)
+			public AsyncListViewGetMoreData(ListViewFragment fragment)
 			{
-				this.activityObj = activityObj;
+				this.fragment = fragment;
 			}
 
 
@@ -345,18 +345,18 @@ namespace ZenriRen
 				try
 				{
 					base.OnPreExecute();
-					Utility.ShowProgessDialog(activityObj.Activity, "Loading...");
+					Utility.ShowProgessDialog(fragment.Activity, "Loading...");
 					// Clearing the flag on the UI thread, before the background work starts,
 					// closes the gap in which further scroll events could queue more tasks.
-					activityObj.loadMoreData = false;
+					fragment.loadMoreData = false;
 
 				}
 				catch (NoDataAvailabilityException e)
 				{
 					Utility.DismissProgessDialog();
-					((Activity)activityObj.Activity).RunOnUiThread(() =>
+					((Activity)fragment.Activity).RunOnUiThread(() =>
 						{
-							Utility.ShowMessage(activityObj.Activity,e.Message,"BrataVel");
+							Utility.ShowMessage(fragment.Activity,e.Message,"BrataVel");
 						});
 				}
 				catch (System.Exception e)
@@ -365,16 +365,16 @@ namespace ZenriRen
 				}
 			}
 
-			protected override Java.Lang.Object DoInBackground(params Java.Lang.Object[] native_parms )
+			protected override Java.Lang.Object DoInBackground(params Java.Lang.Object[] @params )
 			{
 				string exceptionType = null;
 				try
 				{
-					this.activityObj.loadMoreData = false;
+					this.fragment.loadMoreData = false;
 
 					try
 					{
-						list = BratavelPageData.GetData(activityObj.pageName.ToUpper(), false, activityObj.lang.ToUpper(), activityObj.adapter.Count,true);
+						list = BratavelPageData.GetData(fragment.pageName.ToUpper(), false, fragment.lang.ToUpper(), fragment.adapter.Count,true);
 					}
 					catch (ConnectivityException e)
 					{
@@ -383,11 +383,11 @@ namespace ZenriRen
 					}
 					catch (NoDataAvailabilityException e)
 					{
-						((Activity)activityObj.Activity).RunOnUiThread(() =>
+						((Activity)fragment.Activity).RunOnUiThread(() =>
 							{
 								Utility.DismissProgessDialog();
-								activityObj.listview.Scroll -= activityObj.Listview_Scroll;
-								Utility.ShowMessage(activityObj.Activity,e.Message,"BrataVel");
+								fragment.listview.Scroll -= fragment.Listview_Scroll;
+								Utility.ShowMessage(fragment.Activity,e.Message,"BrataVel");
 							});
 					}
 					catch (System.Exception e)
@@ -417,16 +417,16 @@ namespace ZenriRen
 					if ("CONNECTION" == (string)result)
 					{
 						Utility.DismissProgessDialog();
-						var networkCheck = new AlertDialog.Builder(activityObj.Activity);
+						var networkCheck = new AlertDialog.Builder(fragment.Activity);
 						networkCheck.SetTitle("Network Error");
 						networkCheck.SetMessage("Network Not Available.");
-						networkCheck.SetPositiveButton("Retry", (sender1, args) =>
+						networkCheck.SetPositiveButton("Retry", (sender, args) =>
 							{
 								// Retry starts a fresh task with the same fragment. Its offset is
 								// taken again from the current adapter count.
-								new AsyncListViewGetMoreData(activityObj).Execute();
+								new AsyncListViewGetMoreData(fragment).Execute();
 							});
-						networkCheck.SetNegativeButton("Cancel", (sender1, args) =>
+						networkCheck.SetNegativeButton("Cancel", (sender, args) =>
 							{
 								networkCheck.Dispose();
 							});
@@ -436,26 +436,26 @@ namespace ZenriRen
 					// A failed request leaves paging on, so Retry or the next scroll asks again.
 					if (result != null)
 					{
-						activityObj.loadMoreData = true;
+						fragment.loadMoreData = true;
 						return;
 					}
 
 					if (list == null || list.Count <= 0)
 					{
-						Toast.MakeText(activityObj.Activity, "NO DATA AVAILABLE", ToastLength.Long).Show();
-						activityObj.listview.Scroll -= activityObj.Listview_Scroll;
+						Toast.MakeText(fragment.Activity, "NO DATA AVAILABLE", ToastLength.Long).Show();
+						fragment.listview.Scroll -= fragment.Listview_Scroll;
 						return;
 					}
 
 					if (list != null)
 					{
 						foreach (var aphmodel in list.ToList())
-							activityObj.adapter.Add(aphmodel);
+							fragment.adapter.Add(aphmodel);
 					}
-					activityObj.adapter.NotifyDataSetChanged();
+					fragment.adapter.NotifyDataSetChanged();
 					// A non-empty batch re-arms paging. Running out of data detaches the scroll
 					// handler just above it, so paging stops for good.
-					activityObj.loadMoreData = true;
+					fragment.loadMoreData = true;
 				}
 				catch (System.Exception e)
 				{

@@ -419,7 +419,7 @@ namespace ZenriRen
             return inflater.Inflate(Resource.Layout.searchactivity, null);
         }
 
-        // For Finding the view and set the initial setTings like FIchilistview data ,SearchButton,Profile etc
+        // For Finding the view and set the initial setTings like listview data ,SearchButton,Profile etc
         public override void OnActivityCreated(Bundle savedInstanceState)
         {
             try

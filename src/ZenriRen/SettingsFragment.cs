@@ -200,13 +200,13 @@ namespace ZenriRen
                                   throw new ConnectivityException("Check your wifi or cellular data connection and retry");
                               }
 
-                              var deviceDeviceUniqueId =
+                              var deviceId =
                                   Utility.GetDeviceUniqueId(Activity);
 
                               // With no device id there is nothing to unregister; the dialog is
                               // closed and the stored preference stays unchanged, so it still
                               // reads as enabled.
-                              if (string.IsNullOrEmpty(deviceDeviceUniqueId))
+                              if (string.IsNullOrEmpty(deviceId))
                               {
                                   Activity?.RunOnUiThread(() =>
                                   {
@@ -218,7 +218,7 @@ namespace ZenriRen
                               // The server is told first; the local PushSharp unregister and the
                               // "disabled" preference follow only if this call returns without an
                               // exception.
-                              Services.NetworkAPI.UnRegisterDeviceForNotification(deviceDeviceUniqueId);
+                              Services.NetworkAPI.UnRegisterDeviceForNotification(deviceId);
 
                               Activity?.RunOnUiThread(() =>
                               {

@@ -64,7 +64,7 @@ namespace Android.OS
     public abstract class AsyncTask : Java.Lang.Object
     {
         protected virtual void OnPreExecute() { }
-        protected abstract Java.Lang.Object DoInBackground(params Java.Lang.Object[] native_parms);
+        protected abstract Java.Lang.Object DoInBackground(params Java.Lang.Object[] @params);
         protected virtual void OnPostExecute(Java.Lang.Object result) { }
 
         public AsyncTask Execute(params Java.Lang.Object[] parms)

@@ -164,7 +164,7 @@ namespace ZenriRen.Fragments
 
                 // The same dp breakpoints as DeviceType. Phones keep the offset from the dimension
                 // resource.
-                float deviceType = Utility.GetScreenSize(this);
+                float dp = Utility.GetScreenSize(this);
 
                 // customize the SlidingMenu
                 SlidingMenu.ShadowWidthRes = Resource.Dimension.shadow_width;
@@ -175,11 +175,11 @@ namespace ZenriRen.Fragments
                 SlidingMenu.FadeEnabled = false;
                 SlidingMenu.BehindScrollScale = 0.0f;
 
-                if (deviceType > 720)
+                if (dp > 720)
                 {
                     SlidingMenu.BehindOffset = 550;
                 }
-                else if (deviceType >= 600)
+                else if (dp >= 600)
                 {
                     SlidingMenu.BehindOffset = 350;
                 }

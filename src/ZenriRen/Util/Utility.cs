@@ -433,8 +433,8 @@ namespace ZenriRen.Util
                 DisplayMetrics metrics = new DisplayMetrics();
                 activity.WindowManager.DefaultDisplay.GetMetrics(metrics);
                 float density = metrics.Density;
-                float dpHeight = metrics.WidthPixels / density;
-                float dpWidth = metrics.HeightPixels / density;
+                float dpWidth = metrics.WidthPixels / density;
+                float dpHeight = metrics.HeightPixels / density;
                 float dp = System.Math.Min(dpHeight, dpWidth);
                 return dp;
             }
