@@ -72,9 +72,7 @@ namespace ZenriRen
 
                 var webContents = Activity.FindViewById<WebView>(Resource.Id.webContents);
 
-                string str = string.Empty;
-
-                str = "<!DOCTYPE html><html style='background-color:white;'><head>";
+                string str = "<!DOCTYPE html><html style='background-color:white;'><head>";
                 str += "<meta http-equiv='Content-Type' content='text/html; charset=UTF-8'/>";
                 str += "</head>";
                 str += "<body>";

@@ -645,8 +645,7 @@ namespace ZenriRen
                 {
                     Utility.selectedMenuItemEnglishName = MenuOptionsEnum.HOROSCOPE.ToString();
                     Constants.MENUSELECTEDINDEX = 0;
-                    Intent intent = null;
-                    intent = new Intent(this, typeof(FragmentChangeActivity));
+                    Intent intent = new Intent(this, typeof(FragmentChangeActivity));
                     intent.AddFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
                     StartActivity(intent);
                 }

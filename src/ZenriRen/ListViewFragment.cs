@@ -354,7 +354,7 @@ namespace ZenriRen
 				catch (NoDataAvailabilityException e)
 				{
 					Utility.DismissProgessDialog();
-					((Activity)fragment.Activity).RunOnUiThread(() =>
+					fragment.Activity.RunOnUiThread(() =>
 						{
 							Utility.ShowMessage(fragment.Activity,e.Message,"BrataVel");
 						});
@@ -383,7 +383,7 @@ namespace ZenriRen
 					}
 					catch (NoDataAvailabilityException e)
 					{
-						((Activity)fragment.Activity).RunOnUiThread(() =>
+						fragment.Activity.RunOnUiThread(() =>
 							{
 								Utility.DismissProgessDialog();
 								fragment.listview.Scroll -= fragment.Listview_Scroll;

@@ -146,14 +146,14 @@ namespace ZenriRen
                 {
                     for (int i = 0; i < items.Count; i++)
                     {
-                        items[i].Tag = teluguList[i].ToString();
+                        items[i].Tag = teluguList[i];
                     }
                 }
                 else
                 {
                     for (int i = 0; i < items.Count; i++)
                     {
-                        items[i].Tag = englishList[i].ToString();
+                        items[i].Tag = englishList[i];
                     }
                 }
                 for (int i = 0; i < items.Count; i++)
@@ -223,12 +223,11 @@ namespace ZenriRen
                 var item = this.adapter.GetItem(position);
                 item.Color = Color.Red;
                 item.Indicator = Resource.Drawable.Redside_Icon;
-                item.IconRes = redItems[position].IconRes;;
+                item.IconRes = redItems[position].IconRes;
                 item.SlideIndicator = Color.Red;
                 item.FontWeight = Android.Graphics.TypefaceStyle.Bold;
 
                 this.adapter.NotifyDataSetChanged();
-                menuItem = (MenuOptionsEnum)position;
                 switch (menuItem)
                 {
                     case MenuOptionsEnum.HOROSCOPE:
@@ -303,7 +302,6 @@ namespace ZenriRen
                             break;
                         }
                 }
-                menuItem = (MenuOptionsEnum)position;
                 // The enum name in lower case is what Lang_Click compares against to rebuild the
                 // current page. Names written as one word, such as ABOUTUS, come out without a
                 // space.

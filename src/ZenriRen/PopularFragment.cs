@@ -129,8 +129,7 @@ namespace ZenriRen
                 // The click handler is detached while the network check and load are started, and
                 // reattached on both exit paths so it stays subscribed exactly once.
                 Activity.FindViewById<LinearLayout>(Resource.Id.lytRefresh).Click -= RefreshMe;
-                var isNetworkAvailable = Utility.ISNETWORKAVAILABLE;
-                if (!isNetworkAvailable)
+                if (!Utility.ISNETWORKAVAILABLE)
                 {
                     Utility.ShowMessage(Activity, "Check your wifi or cellular data connection and retry", "CONNECTION ISSUE!");
                     Activity.FindViewById<LinearLayout>(Resource.Id.lytRefresh).Click += RefreshMe;
@@ -226,8 +225,7 @@ namespace ZenriRen
 				SwipeRefreshLayout swipe = Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.refreshLayout);
 				swipe.Refreshing = false;
 
-				var isNetworkAvailable = Utility.ISNETWORKAVAILABLE;
-				if (!isNetworkAvailable)
+				if (!Utility.ISNETWORKAVAILABLE)
 				{
 					Utility.ShowMessage(Activity, "Check your wifi or cellular data connection and retry","CONNECTION ISSUE!");
 				}

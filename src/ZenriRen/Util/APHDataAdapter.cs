@@ -76,7 +76,7 @@ namespace ZenriRen.Util
 				var indicatorImage = view.FindViewById (Resource.Id.progressBarimage) as ProgressBar;
 				var imageCategorylable = view.FindViewById(Resource.Id.subcategorylable) as ImageView;
 
-				item.Count = (long)(position + 1);
+				item.Count = position + 1;
 				title.Text=item.Title;
 
 				if (this.typeOfFragment.ToUpper() == "POPULARFRAGMENT" || this.typeOfFragment.ToUpper() == "POLITICSFRAGMENT") 
@@ -174,8 +174,7 @@ namespace ZenriRen.Util
 				{
 					if (AppSettings.IsImageLoadingTrue () && !item.Imageurl.ToUpper().Contains("/DEFAULT/")) 
 					{
-						var picassoimageUrl = string.Empty;
-						picassoimageUrl = Utility.ReplaceUrl (item.Imageurl, "415x250");					
+						var picassoimageUrl = Utility.ReplaceUrl (item.Imageurl, "415x250");					
 
 						this.context.BeginDownloadingImage (image, picassoimageUrl, this.typeOfFragment, context.Activity, indicatorImage, imageCategorylable);
 					} 
@@ -196,7 +195,7 @@ namespace ZenriRen.Util
 					}
 
 					subCategory.Text = item.SubCategory.Split ('_') [1].ToLower ();
-					noOfdataLabel.Text = ((string.Format ("{0:dd-MM-yyyy}", item.PublishedDate))).ToString();
+					noOfdataLabel.Text = string.Format ("{0:dd-MM-yyyy}", item.PublishedDate);
 
 					if (this.typeOfFragment.ToUpper() == "GALLERYFRAGMENT") 
 					{		

@@ -27,13 +27,6 @@ namespace ZenriRen.Util
 		{
 			get 
 			{
-				object settingValue = date;
-
-				if (settingValue != null)
-				{
-					return (DateTime)settingValue;
-				}
-
 				return date;
 			}
 			set 

@@ -25,11 +25,11 @@ namespace ZenriRen.Util
 		{
 			get
 			{
-				object settingValue = Utility.GetUserPreference (LanguageConstant);
+				string settingValue = Utility.GetUserPreference (LanguageConstant);
 
-				if (settingValue != null && !string.IsNullOrEmpty((string) settingValue))
+				if (settingValue != null && !string.IsNullOrEmpty(settingValue))
 				{
-					return (string) settingValue;
+					return settingValue;
 				}
 			
 				return "ENGLISH";
@@ -41,11 +41,11 @@ namespace ZenriRen.Util
 		{
 			get
 			{
-				object settingValue = Utility.GetUserPreference (CategoryConstant);
+				string settingValue = Utility.GetUserPreference (CategoryConstant);
 
-				if (settingValue != null && !string.IsNullOrEmpty((string)settingValue))
+				if (settingValue != null && !string.IsNullOrEmpty(settingValue))
 				{
-					return (string) settingValue;
+					return settingValue;
 				}
 
 				return "POLITICS";
@@ -76,9 +76,9 @@ namespace ZenriRen.Util
 		{
 			get
 			{
-				object settingValue = Utility.GetUserPreference (loadimagessettings);
+				string settingValue = Utility.GetUserPreference (loadimagessettings);
 
-				if (settingValue != null  && !string.IsNullOrEmpty((string) settingValue))
+				if (settingValue != null  && !string.IsNullOrEmpty(settingValue))
 				{
 					return Convert.ToString (settingValue);
 				}
@@ -109,9 +109,9 @@ namespace ZenriRen.Util
 		{
 			get
 			{
-				object settingValue = Utility.GetUserPreference (NotificationSettings);
+				string settingValue = Utility.GetUserPreference (NotificationSettings);
 
-				if (settingValue != null && !string.IsNullOrEmpty((string)settingValue))
+				if (settingValue != null && !string.IsNullOrEmpty(settingValue))
 				{
 					return Convert.ToString (settingValue);
 				}
@@ -138,11 +138,11 @@ namespace ZenriRen.Util
 		{
 			get
 			{
-				object settingValue = Utility.GetUserPreference (RegisterIdConstant);
+				string settingValue = Utility.GetUserPreference (RegisterIdConstant);
 
-				if (settingValue != null && !string.IsNullOrEmpty((string)settingValue))
+				if (settingValue != null && !string.IsNullOrEmpty(settingValue))
 				{
-					return (string)settingValue ;
+					return settingValue ;
 				}
 
 				return "";

@@ -486,9 +486,7 @@ namespace ZenriRen.Util
         /// </summary>
         public static string GetDeviceUniqueId(Context activity)
         {
-            var id = Settings.Secure.GetString(activity.ContentResolver, Settings.Secure.AndroidId);
-
-            return id;
+            return Settings.Secure.GetString(activity.ContentResolver, Settings.Secure.AndroidId);
         }
 
         public static bool isKitKatVersion()
