@@ -204,7 +204,7 @@ namespace ZenriRen
                 // The version warning is only informational; the language still toggles afterward.
                 // It is shown when switching into Telugu. This comparison is case-sensitive, unlike
                 // in the screens.
-                if (!language.Equals("TELUGU") && (int)Build.VERSION.SdkInt <= 15)
+                if (!language.Equals("TELUGU") && Build.VERSION.SdkInt <= BuildVersionCodes.IceCreamSandwichMr1)
                 {
                     Utility.ShowMessage(Activity, "Android Version : " + Build.VERSION.Release + " doesn't support Telugu", "VERSION ISSUE !");
                 }
@@ -574,7 +574,7 @@ namespace ZenriRen
 		{
 			// API 12 is where LruCache became available; older devices use the table cache
 			// instead.
-			return (int)Build.VERSION.SdkInt >= 12;
+			return Build.VERSION.SdkInt >= BuildVersionCodes.HoneycombMr1;
 		}
 
 		void AddBitmapToMemoryCache(string key, Bitmap bitmap)

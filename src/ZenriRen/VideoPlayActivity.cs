@@ -181,7 +181,7 @@ namespace ZenriRen
 
             // Below SDK 8 the older PluginsEnabled flag is used; newer versions use
             // SetPluginState.
-            if ((int)Android.OS.Build.VERSION.SdkInt < 8)
+            if (Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.Froyo)
             {
                 webview.Settings.PluginsEnabled = true;
             }

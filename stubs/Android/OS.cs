@@ -31,7 +31,7 @@ namespace Android.Runtime
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { Froyo = 8, IceCreamSandwichMr1 = 15, JellyBean = 16, Kitkat = 19, Lollipop = 21 }
+    public enum BuildVersionCodes { Froyo = 8, HoneycombMr1 = 12, IceCreamSandwichMr1 = 15, JellyBean = 16, Kitkat = 19, Lollipop = 21 }
 
     public static class Build
     {

@@ -24,7 +24,7 @@ namespace PushSharp.Client
         /// </summary>
         public static void CheckDevice(Context context)
         {
-            if ((int)Build.VERSION.SdkInt < (int)BuildVersionCodes.Froyo)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Froyo)
             {
                 throw new InvalidOperationException("Device must be at least API Level 8 (instead of " + (int)Build.VERSION.SdkInt + ")");
             }

@@ -492,9 +492,7 @@ namespace ZenriRen.Util
         public static bool isKitKatVersion()
         {
 
-            // True on API level 19 (KitKat) and above.
-            var devicecheck = ((int)Build.VERSION.SdkInt) >= 19;
-            return devicecheck;
+            return Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat;
 
         }
         /// <summary>
