@@ -12,7 +12,7 @@ namespace ZenriRen.Util
 	public class APHDataAdapter : BaseAdapter<BrataVelBaseModel>
 	{
 		private BaseFragment context;
-		private List<BrataVelBaseModel> listProducts=null;
+		private List<BrataVelBaseModel> items=null;
 		private string typeOfFragment;
 		private Screens deviceType;
 
@@ -20,7 +20,7 @@ namespace ZenriRen.Util
 		{
 			this.context = context;
 			typeOfFragment = fragmentType;
-			this.listProducts = list;
+			this.items = list;
 			deviceType = Utility.DeviceType (this.context.Activity);
 		}
 
@@ -28,7 +28,7 @@ namespace ZenriRen.Util
 		{
 			get 
 			{ 				
-				return listProducts.Count; 
+				return items.Count; 
 			}
 		}
 
@@ -36,15 +36,15 @@ namespace ZenriRen.Util
 		{  
 			get 
 			{  
-				return  listProducts[position];  
+				return  items[position];  
 			}  
 		}
 
 		public void Add(BrataVelBaseModel item)
 		{
-			if (this.listProducts != null) 
+			if (this.items != null) 
 			{
-				this.listProducts.Add (item);			
+				this.items.Add (item);			
 			}
 		}	
 
@@ -54,7 +54,7 @@ namespace ZenriRen.Util
 
 			try 
 			{
-				BrataVelBaseModel item = listProducts [position];
+				BrataVelBaseModel item = items [position];
 				if (convertView == null || !(convertView is LinearLayout)) 
 				{	
 					if(typeOfFragment.ToUpper()=="GALLERYFRAGMENT" || typeOfFragment.ToUpper()=="HOROSCOPEFRAGMENT" || typeOfFragment.ToUpper()=="VIDEOSFRAGMENT")
@@ -241,7 +241,7 @@ namespace ZenriRen.Util
 
 		public BrataVelBaseModel GetItemAtPosition(int position)
 		{
-			return listProducts [position];
+			return items [position];
 		}	
 	}
 }
