@@ -42,7 +42,7 @@ namespace ZenriRen.Util
 				url = string.Empty;
 			}
 
-			url = url.Replace (' ', '-').Replace(" ", "-").Replace (',', '-').Replace('?', '-').Replace(':', '-').Replace('|', '-').Replace('&', '-').Replace('@', '-').Replace('.', '-').Replace('=', '-').Replace('+', '-').Replace('\'', '-').Replace('/', '-').Replace(';', '-').Replace('*', '-').Replace('!', '-').Replace('^', '-').Replace('%', '-').Replace('#', '-').Replace(':', '-').Replace('’', '-').Replace('‘', '-').Replace('-', '-').Replace("--", "-").Replace ("---", "-").Replace ("----", "-").Trim();		
+			url = url.Replace (' ', '-').Replace(" ", "-").Replace (',', '-').Replace('?', '-').Replace(':', '-').Replace('|', '-').Replace('&', '-').Replace('@', '-').Replace('.', '-').Replace('=', '-').Replace('+', '-').Replace('\'', '-').Replace('/', '-').Replace(';', '-').Replace('*', '-').Replace('!', '-').Replace('^', '-').Replace('%', '-').Replace('#', '-').Replace(':', '-').Replace('’', '-').Replace('‘', '-').Replace('-', '-').Trim();		
 			url = System.Text.RegularExpressions.Regex.Replace (url, "-{2,}", "-");
 
 			return url;
